@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System.Collections.Generic;
 using Util;
-using PathologicalGames;
+using Engine;
 
 public class FighterGameView : ViewBase<FighterGameView>
 {
@@ -1382,6 +1382,20 @@ public class FighterGameView : ViewBase<FighterGameView>
 
     public void RandomTheme()
     {
+        if (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.ThemeRandomState)
+        {
+            List<int> unlockTheme = new List<int>();
+            for (int i = 0; i < ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.ThemeUnlockInfo.Length; i++)
+            {
+                if (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.ThemeUnlockInfo[i] == 1)
+                {
+                    unlockTheme.Add(i);
+                }
+            }
+            ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.SelectThemeId = unlockTheme[Random.Range(0, unlockTheme.Count)];
+            SaveDataManager.Instance.SaveDate();
+        }
+        SwitchTheme();
     }
     
     public void RandomGun()

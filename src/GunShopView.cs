@@ -128,6 +128,12 @@ public class GunShopView : ViewBase<GunShopView> {
 
     public void ClickClose()
     {
+        ViewBase<FighterGameView>.Instance.SwitchGun();
+
+        DOTween.Sequence().Append(transform.DOBlendableLocalMoveBy(new Vector3(0, -1400), 0.3f)).AppendCallback(() =>
+        {
+            Destroy(gameObject);
+        });
     }
 
     /// <summary>

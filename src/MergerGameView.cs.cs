@@ -57,6 +57,7 @@ public class MergerGameView : ViewBase<MergerGameView>
     private float m_GifCarTime = 0;
 
     private Tween m_SpeedUpTween;
+    private GameObject m_GuideObj;
 
     private int m_BuyCarCount = 0;
     private int m_MergerCarCount = 0;
@@ -1079,7 +1080,7 @@ public class MergerGameView : ViewBase<MergerGameView>
 
     public void ClickCarGold()
     {
-
+        ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/CurrencyExchangeView");
     }
 
     public void ClickDiamond()
@@ -1315,7 +1316,27 @@ public class MergerGameView : ViewBase<MergerGameView>
 
     public void ShowGuide()
     {
+        if (m_GuideObj != null)
+        {
+            Destroy(m_GuideObj);
+        }
 
+        // Steps 3 and 5 only tell what happened, then the guide moves on to the next step.
+        int step = ControlsBase<UserBaseInfoControl>.Instance.getGuideStep();
+        if (step == (int)GUIDE.MergeGuideStep.Step_3 || step == (int)GUIDE.MergeGuideStep.Step_5)
+        {
+            ControlsBase<PopDialogControl>.Instance.popTipsView(step == (int)GUIDE.MergeGuideStep.Step_3 ? "合成成功,飞机会在跑道上赚金币" : "获得金币,新手引导完成");
+            ControlsBase<UserBaseInfoControl>.Instance.setGuideStep(++step);
+        }
+
+        if (step >= (int)GUIDE.MergeGuideStep.Step_6)
+        {
+            return;
+        }
+
+        GameObject target = step <= (int)GUIDE.MergeGuideStep.Step_1 ? m_BuyCarBtn : step == (int)GUIDE.MergeGuideStep.Step_2 ? m_CarPark[0] : m_CarRoad;
+        m_GuideObj = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Guide/Guide"));
+        m_GuideObj.transform.SetParent(target.transform, false);
     }
 
     public void Exit()

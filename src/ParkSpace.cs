@@ -234,7 +234,7 @@ public class ParkSpace : MonoBehaviour,IDropHandler {
                 }
 
                 // 设置view控制器上已经拖拽状态
-                ViewBase<MergerGameView>.Instance.m_IsChange = true;
+                ViewBase<MergerGameView>.Instance.m_IsChange = false;
 
                 // The dragged plane is destroyed and removed from the dictionary before the two
                 // copy sprites are built, so all later lookups use only m_CarId, the plane that
@@ -413,7 +413,7 @@ public class ParkSpace : MonoBehaviour,IDropHandler {
                     return;
                 }
 
-                // m_IsChange is left false on a swap, unlike the move and merge paths.
+                // m_IsChange is left false on a swap, like the merge path and unlike the move path.
                 ViewBase<MergerGameView>.Instance.m_IsChange = false;
 
                 // 创建新的车

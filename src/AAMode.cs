@@ -1,0 +1,11 @@
+/// <summary>The antialiasing filters of AntialiasingEffect.</summary>
+public enum AAMode
+{
+    FXAA2,
+    FXAA3Console,
+    FXAA1PresetA,
+    FXAA1PresetB,
+    NFAA,
+    SSAA,
+    DLAA
+}

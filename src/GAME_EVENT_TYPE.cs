@@ -1,0 +1,4 @@
+public enum GAME_EVENT_TYPE
+{
+    GAME_LOGIN,
+}

@@ -1,0 +1,7 @@
+public enum GameState
+{
+    GAME_STANDBY = 0,
+    GAME_GAMING,
+    GAME_OVER,
+    GAME_COMPLETE,
+}

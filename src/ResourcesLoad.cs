@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// 资源加载, paths relative to Resources/.
+/// </summary>
+public static class ResourcesLoad
+{
+    public static Object Load(string path)
+    {
+        return Resources.Load(path);
+    }
+
+    public static T Load<T>(string path) where T : Object
+    {
+        return Resources.Load<T>(path);
+    }
+}

@@ -1,0 +1,13 @@
+/// <summary>
+/// 场景管理 (the game's own; the engine's is named in full below).
+/// </summary>
+public class SceneManager : Util.Singleton<SceneManager>
+{
+    public SceneManager()
+    { }
+
+    public void LoadSceneAsync(string sceneName)
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(sceneName);
+    }
+}
