@@ -4,6 +4,10 @@ public class UserBaseInfoControl : ControlsBase<UserBaseInfoControl>
 {
     public UserInfo m_UserInfo;
 
+    // The time of the last save as it stood when the board loaded; saves made while it starts
+    // must not shorten the time away.
+    private long m_LastSaveStamp;
+
     public UserBaseInfoControl()
     {
         LoadUserInfo();
@@ -19,6 +23,7 @@ public class UserBaseInfoControl : ControlsBase<UserBaseInfoControl>
         {
             LoadUserInfo();
         }
+        m_LastSaveStamp = m_UserInfo.RealTimeStamp;
         ControlsBase<CarControl>.Instance.m_dictCarInfo.Clear();
         foreach (CarInfo info in m_UserInfo.CarList)
         {
@@ -88,7 +93,7 @@ public class UserBaseInfoControl : ControlsBase<UserBaseInfoControl>
     public double getSecondGold() { return m_UserInfo.SecondGold; }
     public void setSecondGold(double gold) { m_UserInfo.SecondGold = gold; }
     public int getSpeedUpTime() { return m_UserInfo.SpeedUpTime; }
-    public long getRealTimeStamp() { return m_UserInfo.RealTimeStamp; }
+    public long getRealTimeStamp() { return m_LastSaveStamp; }
     public bool getSoundState() { return m_UserInfo.SoundState; }
     public void setSoundState(bool state) { m_UserInfo.SoundState = state; }
     public bool getVibrationState() { return m_UserInfo.VibrationState; }
