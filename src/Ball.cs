@@ -225,7 +225,7 @@ public class Ball : MonoBehaviour
                 Transform ball2 = ViewBase<FighterGameView>.Instance.m_BallSpawnPool.Spawn("ball");
                 ball2.transform.localPosition = transform.localPosition;
                 ball2.GetComponent<Ball>().m_InitNum = initNum;
-                ball2.GetComponent<Ball>().m_Lv = m_Lv - 1;
+                ball2.GetComponent<Ball>().m_Lv = ball1.GetComponent<Ball>().m_Lv;
                 ball2.GetComponent<Ball>().InitBall();
                 ball2.GetComponent<Ball>().RotateBall();
                 ball2.gameObject.layer = LayerMask.NameToLayer("ball" + Random.Range(1, 3));
