@@ -37,8 +37,6 @@ namespace Spine
 
         public TranslateTimeline(int frameCount) : base(frameCount) { frames = new float[frameCount * ENTRIES]; }
 
-        public int BoneIndex { get { return boneIndex; } set { boneIndex = value; } }
-        public float[] Frames { get { return frames; } }
 
         public void SetFrame(int frameIndex, float time, float x, float y)
         {

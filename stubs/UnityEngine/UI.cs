@@ -12,7 +12,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> m_Calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { m_Calls.Add(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
         // A listener that throws is printed and the others still run.
         public void Invoke()
         {
