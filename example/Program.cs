@@ -91,6 +91,9 @@ public static class Program
             case "key":
                 Input.ReleaseKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
                 break;
+            case "ad":
+                AndroidJavaObject.adFinishes = words[1] == "watch";
+                return;
             case "show":
                 Show(words.Length > 1 ? Find(words[1]) : null, output);
                 return;
@@ -111,6 +114,12 @@ public static class Program
         }
         MethodInfo info = type.GetMethods().First(m => m.Name == method && m.GetParameters().Length == args.Length);
         object[] values = info.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType)).ToArray();
+        string button;
+        if (Scenes.Buttons.TryGetValue(typeName + "." + method + string.Concat(values.Select(v => " " + v)), out button)
+            && !((GameObject)type.GetField(button).GetValue(target)).activeInHierarchy)
+        {
+            throw new ArgumentException("the button " + button + " is hidden");
+        }
         return info.Invoke(target, values);
     }
 
@@ -172,10 +181,12 @@ public static class Program
             {
                 Text text = t.gameObject.GetComponents<Component>().OfType<Text>().FirstOrDefault();
                 Image image = t.gameObject.GetComponents<Component>().OfType<Image>().FirstOrDefault();
+                AudioSource music = t.gameObject.GetComponents<Component>().OfType<AudioSource>().FirstOrDefault(a => a.loop && a.isPlaying);
                 string scripts = string.Join(",", t.gameObject.GetComponents<Component>().OfType<MonoBehaviour>().Select(m => m.GetType()).Where(s => s.Namespace == null || s.Namespace == "Engine").Select(s => s.Name));
                 string shown = (scripts.Length > 0 ? " [" + scripts + "]" : "")
                     + (text != null && !string.IsNullOrEmpty(text.text) ? " \"" + text.text + "\"" : "")
-                    + (image != null && image.sprite != null ? " <" + image.sprite.name + ">" : "");
+                    + (image != null && image.sprite != null ? " <" + image.sprite.name + ">" : "")
+                    + (music != null ? " playing " + music.clip.name : "");
                 if (shown.Length > 0)
                 {
                     output.WriteLine(Path(t) + shown);

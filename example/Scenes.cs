@@ -1,11 +1,19 @@
 // The host's part: scenes are not written, so each scene's objects that the scripts need are built
 // here when the engine stand-in loads it.
+using System.Collections.Generic;
 using Engine;
 using UnityEngine;
 using UnityEngine.UI;
 
 public static class Scenes
 {
+    /// <summary>The dialog buttons the editor wires to a view's method (with its arguments): the view's field holding each.</summary>
+    public static readonly Dictionary<string, string> Buttons = new Dictionary<string, string>
+    {
+        { "SignView.ClickSign False", "m_SignBtn" },
+        { "SignView.ClickSign True", "m_DoubleBtn" },
+    };
+
     public static void Install()
     {
         UnityEngine.SceneManagement.SceneManager.sceneLoaded -= Loaded;
@@ -44,8 +52,11 @@ public static class Scenes
             merger.m_Recycl = recycl.AddComponent<Image>();
             recycl.AddComponent<Recycl>();
             merger.m_Shrink = Child(view, "Shrink");
-            merger.m_Shrink.AddComponent<Image>();
-            merger.m_Shrink.AddComponent<ShrinkView>();
+            GameObject menu = Child(view, "ShrinkView");
+            menu.AddComponent<Image>();
+            Child(menu, "background");
+            merger.m_MenuBtn = Child(view, "m_MenuBtn").AddComponent<Button>();
+            merger.m_MenuBtn.onClick.AddListener(menu.AddComponent<ShrinkView>().ClickMenu);
         }
         else if (name == "FighterGameView")
         {

@@ -2,11 +2,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Plays the clips Audio/<name> on sources of the MonoManager object, while sound is on.
+/// Plays the clips under Audio/ on sources of the MonoManager object, while sound is on.
 /// </summary>
 public static class AudioManager
 {
     private static AudioSource m_Bgm;
+    private static string m_BgmName;
     private static Dictionary<string, AudioSource> m_Effects = new Dictionary<string, AudioSource>();
 
     public static void PlayEffectAudio(string name, bool loop = false, bool isSingle = false)
@@ -47,24 +48,33 @@ public static class AudioManager
 
     public static void PlayBGM(string name)
     {
-        if (!ControlsBase<UserBaseInfoControl>.Instance.getSoundState())
+        m_BgmName = name;
+        RefreshBGM();
+    }
+
+    public static void StopBGM()
+    {
+        m_BgmName = null;
+        RefreshBGM();
+    }
+
+    /// <summary>Plays the music the view asked for while sound is on, and stops it otherwise.</summary>
+    public static void RefreshBGM()
+    {
+        if (m_BgmName == null || !ControlsBase<UserBaseInfoControl>.Instance.getSoundState())
         {
+            if (m_Bgm != null)
+            {
+                m_Bgm.Stop();
+            }
             return;
         }
         if (m_Bgm == null)
         {
             m_Bgm = Engine.MonoManager.Instance.gameObject.AddComponent<AudioSource>();
         }
-        m_Bgm.clip = ResourcesLoad.Load<AudioClip>("Audio/" + name);
+        m_Bgm.clip = ResourcesLoad.Load<AudioClip>("Audio/" + m_BgmName);
         m_Bgm.loop = true;
         m_Bgm.Play();
-    }
-
-    public static void StopBGM()
-    {
-        if (m_Bgm != null)
-        {
-            m_Bgm.Stop();
-        }
     }
 }

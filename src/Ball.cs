@@ -254,8 +254,12 @@ public class Ball : MonoBehaviour
             }
             else
             {
-                // The smallest ball does not split; instead a new ball is created and the ball
+                // The smallest ball does not split; instead a coin drops where it was (before the
+                // pool hands this ball back as the new one), a new ball is created, and the ball
                 // count and progress are refreshed.
+                GameObject gold = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Gold/Gold"));
+                gold.transform.SetParent(ViewBase<FighterGameView>.Instance.m_GoldParent, false);
+                gold.transform.localPosition = transform.localPosition;
                 ViewBase<FighterGameView>.Instance.CreateBall();
                 ++ViewBase<FighterGameView>.Instance.m_BallNum;
                 ViewBase<FighterGameView>.Instance.RefreshSchedule();

@@ -132,6 +132,7 @@ public class CarGainView : MonoBehaviour {
                     ControlsBase<CarControl>.Instance.m_dictCarObj.Remove(temList[i]);
 
                 }
+                ViewBase<MergerGameView>.Instance.CalculationSecondGold();
                 AudioManager.PlayEffectAudio("lvup", false, false);
                 ViewBase<MergerGameView>.Instance.Vibration();
                 GameObject go = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
@@ -183,6 +184,7 @@ public class CarGainView : MonoBehaviour {
                     ControlsBase<CarControl>.Instance.m_dictCarObj.Remove(temList[i]);
 
                 }
+                ViewBase<MergerGameView>.Instance.CalculationSecondGold();
                 AudioManager.PlayEffectAudio("lvup", false, false);
                 ViewBase<MergerGameView>.Instance.Vibration();
                 GameObject go = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
@@ -234,6 +236,7 @@ public class CarGainView : MonoBehaviour {
                     ControlsBase<CarControl>.Instance.m_dictCarObj.Remove(temList[i]);
 
                 }
+                ViewBase<MergerGameView>.Instance.CalculationSecondGold();
                 AudioManager.PlayEffectAudio("lvup", false, false);
                 ViewBase<MergerGameView>.Instance.Vibration();
                 GameObject go = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");

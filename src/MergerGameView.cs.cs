@@ -806,16 +806,9 @@ public class MergerGameView : ViewBase<MergerGameView>
 
         AudioManager.PlayEffectAudio("gold");
 
-        // The base payout is 25·2^(lv-1), so level 3 gives 100. The equipped track (type 1,
-        // matched by TrackLv) adds its effect fraction on top.
-        double gold = 25 * Mathf.Pow(2, lv - 1);
-        foreach (KeyValuePair<int, EquipDefine> entry in ControlsBase<EquipControl>.Instance.m_dictEquipData)
-        {
-            if (entry.Value.type == 1 && ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.TrackLv == entry.Value.lv)
-            {
-                gold += (gold * entry.Value.effect);
-            }
-        }
+        // The base payout is 25·2^(lv-1), so level 3 gives 100. m_IncomeMul holds the equipped
+        // track's effect fraction on top, and the wheel's 5x while its prize lasts.
+        double gold = 25 * Mathf.Pow(2, lv - 1) * m_IncomeMul;
 
         ControlsBase<UserBaseInfoControl>.Instance.addGold(gold);
         RefreshView();
@@ -1057,6 +1050,7 @@ public class MergerGameView : ViewBase<MergerGameView>
                 car.GetComponent<Image>().DOFade(0, 0);
                 ControlsBase<CarControl>.Instance.AddCar(carId, car.GetComponent<Car>());
                 entry.Value.m_CarId = carId;
+                CalculationSecondGold();
 
                 GameObject gift = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Gift/Gift")) as GameObject;
                 gift.transform.SetParent(entry.Value.transform.parent.parent, false);

@@ -307,6 +307,7 @@ public class ParkSpace : MonoBehaviour,IDropHandler {
 
                 // 把合成的车的等级加一
                 ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv++;
+                ViewBase<MergerGameView>.Instance.CalculationSecondGold();
 
                 // 这辆车的购买量加一
                 ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.GetCarCount[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv - 1]++;

@@ -50,6 +50,7 @@ public class Recycl : MonoBehaviour, IDropHandler
 
         ControlsBase<CarControl>.Instance.m_dictCarObj.Remove(ViewBase<MergerGameView>.Instance.m_PickCarId);
         ViewBase<MergerGameView>.Instance.m_PickCarId = 0;
+        ViewBase<MergerGameView>.Instance.CalculationSecondGold();
         ViewBase<MergerGameView>.Instance.RefreshView();
         GameObject effect = null;
         effect = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Sale_Car_Effect_01"));

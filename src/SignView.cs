@@ -116,6 +116,7 @@ public class SignView : ViewBase<SignView>
                 go1.transform.Find("background").Find("reward").GetComponent<UnityEngine.UI.Image>().SetNativeSize();
                 go1.transform.Find("background").Find("num").GetComponent<UnityEngine.UI.Text>().text = "钻石X" + reward * mul;
                 MergerGameView.Instance.RefreshView();
+                InitView();
             },
             () =>
             {
@@ -138,6 +139,7 @@ public class SignView : ViewBase<SignView>
             go1.transform.Find("background").Find("reward").GetComponent<UnityEngine.UI.Image>().SetNativeSize();
             go1.transform.Find("background").Find("num").GetComponent<UnityEngine.UI.Text>().text = "钻石X" + reward * mul;
             MergerGameView.Instance.RefreshView();
+            InitView();
         }
     }
 }

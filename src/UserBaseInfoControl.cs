@@ -80,22 +80,94 @@ public class UserBaseInfoControl : ControlsBase<UserBaseInfoControl>
         }
     }
 
-    public double getGold() { return m_UserInfo.Gold; }
-    public void setGold(double gold) { m_UserInfo.Gold = gold; }
-    public int getLv() { return m_UserInfo.Lv; }
-    public int getExp() { return m_UserInfo.Exp; }
-    public int getGuideStep() { return m_UserInfo.GuideStep; }
-    public void setGuideStep(int step) { m_UserInfo.GuideStep = step; }
-    public int getUnlockCarLv() { return m_UserInfo.UnlockCarLv; }
-    public void setUnlockCarLv(int lv) { m_UserInfo.UnlockCarLv = lv; }
-    public int[] getBuyCarCount() { return m_UserInfo.BuyCarCount; }
-    public void setBuyCarCount(int[] count) { m_UserInfo.BuyCarCount = count; }
-    public double getSecondGold() { return m_UserInfo.SecondGold; }
-    public void setSecondGold(double gold) { m_UserInfo.SecondGold = gold; }
-    public int getSpeedUpTime() { return m_UserInfo.SpeedUpTime; }
-    public long getRealTimeStamp() { return m_LastSaveStamp; }
-    public bool getSoundState() { return m_UserInfo.SoundState; }
-    public void setSoundState(bool state) { m_UserInfo.SoundState = state; }
-    public bool getVibrationState() { return m_UserInfo.VibrationState; }
-    public void setVibrationState(bool state) { m_UserInfo.VibrationState = state; }
+    public double getGold()
+    {
+        return m_UserInfo.Gold;
+    }
+
+    public void setGold(double gold)
+    {
+        m_UserInfo.Gold = gold;
+    }
+
+    public int getLv()
+    {
+        return m_UserInfo.Lv;
+    }
+
+    public int getExp()
+    {
+        return m_UserInfo.Exp;
+    }
+
+    public int getGuideStep()
+    {
+        return m_UserInfo.GuideStep;
+    }
+
+    public void setGuideStep(int step)
+    {
+        m_UserInfo.GuideStep = step;
+    }
+
+    public int getUnlockCarLv()
+    {
+        return m_UserInfo.UnlockCarLv;
+    }
+
+    public void setUnlockCarLv(int lv)
+    {
+        m_UserInfo.UnlockCarLv = lv;
+    }
+
+    public int[] getBuyCarCount()
+    {
+        return m_UserInfo.BuyCarCount;
+    }
+
+    public void setBuyCarCount(int[] count)
+    {
+        m_UserInfo.BuyCarCount = count;
+    }
+
+    public double getSecondGold()
+    {
+        return m_UserInfo.SecondGold;
+    }
+
+    public void setSecondGold(double gold)
+    {
+        m_UserInfo.SecondGold = gold;
+    }
+
+    public int getSpeedUpTime()
+    {
+        return m_UserInfo.SpeedUpTime;
+    }
+
+    public long getRealTimeStamp()
+    {
+        return m_LastSaveStamp;
+    }
+
+    public bool getSoundState()
+    {
+        return m_UserInfo.SoundState;
+    }
+
+    public void setSoundState(bool state)
+    {
+        m_UserInfo.SoundState = state;
+        AudioManager.RefreshBGM();
+    }
+
+    public bool getVibrationState()
+    {
+        return m_UserInfo.VibrationState;
+    }
+
+    public void setVibrationState(bool state)
+    {
+        m_UserInfo.VibrationState = state;
+    }
 }

@@ -225,7 +225,6 @@ public class FighterTests
         EngineLoop.Run(1.1f);
         Assert.True(blast == null);
         Play.NoException();
-        // Fails: see the report (Ball.BulletHit reads m_Lv after the pool hands itself back as ball1).
         Assert.Equal(new[] { 2, 2 }, sizes);
     }
 
@@ -448,15 +447,18 @@ public class FighterTests
     {
         FighterGameView f = Round();
         Play.User.AttributeLvInfo[2] = 10;
-        f.m_BallNum = 12;
-        GameObject coin = new GameObject("gold");
-        coin.transform.SetParent(f.m_GoldParent, false);
-        coin.AddComponent<Gold>();
-        Play.Run("send " + View + "Gold/gold OnTriggerEnter2D " + View + "PlatformBox");
+        f.m_BallNum = 11;
+        Ball ball = Hold(f);
+        Vector3 where = ball.transform.localPosition;
+        Explode(ball, 1);
+        EngineLoop.Frame();
+        GameObject coin = f.m_GoldParent.GetComponentsInChildren<Gold>().Single().gameObject;
+        Assert.Equal(where, coin.transform.localPosition);
+        Play.Run("send " + View + "Gold/Gold(Clone) OnTriggerEnter2D " + View + "PlatformBox");
         Assert.Equal(1000, Play.User.Gold);
 
         // 3 for the 11th to 15th ball, 1 for attribute level 10 (and one time in 100 another).
-        Play.Run("send " + View + "Gold/gold OnTriggerEnter2D " + GunPath);
+        Play.Run("send " + View + "Gold/Gold(Clone) OnTriggerEnter2D " + GunPath);
         int got = (int)Play.User.Gold - 1000;
         Assert.InRange(got, 4, 5);
         Assert.Equal(got + "￥", Text(f.m_GoldParent.gameObject, "txtGold(Clone)"));
@@ -549,9 +551,15 @@ public class FighterTests
     public void SoundAndVibrationSwitchesAreSavedAndVibrationOnlyWhenOn()
     {
         FighterGameView f = Round();
+        AudioSource music = MonoManager.Instance.gameObject.GetComponents<AudioSource>().Single(s => s.loop);
+        Assert.True(music.isPlaying);
         f.ClickSound();
         Assert.False(Play.User.SoundState);
         Assert.Equal("button_music_02", f.m_SoundBtn.sprite.name);
+        Assert.False(music.isPlaying);
+        f.ClickSound();
+        Assert.True(music.isPlaying);
+        f.ClickSound();
 
         f.ClickVibration();
         Assert.Equal("button_shock_02", f.m_VibrationBtn.sprite.name);

@@ -119,7 +119,7 @@ public class MergeBoardTests
         Assert.Equal(2, Play.User.UnlockCarLv);
         Assert.True(Open("UnlockCar(Clone)"));
         Assert.Equal(2, Play.User.Exp);
-        // Car.OnEndDrag once looked up the merged-away plane here.
+        Assert.Equal(50 / 5.5, Play.User.SecondGold, 6);
         Play.NoException();
     }
 
@@ -186,9 +186,11 @@ public class MergeBoardTests
     {
         Board(6, 0, 1, 1);
         Car car = Plane(1);
+        Assert.Equal("4/秒", View.m_SecondGold.text);
 
         Do("drag 1 recycle");
 
+        Assert.Equal("0/秒", View.m_SecondGold.text);
         Assert.Equal(1050, Play.User.Gold);
         Assert.Equal(0, Slot(1).m_CarId);
         Assert.True(car == null);

@@ -138,13 +138,10 @@ public class MergeDialogTests
         Assert.Equal(40, Play.User.Diamond);
         Assert.Equal(1, Play.User.SignCount);
         Assert.True(Shown("钻石X20"));
-
-        Object.Destroy(sign.gameObject);
-        EngineLoop.Frame();
-        view.ClickSign();
-        EngineLoop.Frame();
-        Assert.False(ViewBase<SignView>.Instance.m_SignBtn.activeSelf);
-        Assert.False(ViewBase<SignView>.Instance.m_DoubleBtn.activeSelf);
+        Assert.False(sign.m_SignBtn.activeSelf);
+        Assert.False(sign.m_DoubleBtn.activeSelf);
+        Play.Run("click SignView ClickSign False");
+        Assert.Equal(40, Play.User.Diamond);
 
         Play.User.SignDate = "";
         AndroidJavaObject.adFinishes = true;
@@ -194,6 +191,9 @@ public class MergeDialogTests
     public void WheelIncomeMultiplierIsFiveForSixtySecondsPlusTheTrackCard()
     {
         MergerGameView view = Board();
+        double gold = Play.User.Gold;
+        view.CarGoal(3);
+        Assert.Equal(gold + 100, Play.User.Gold);
         view.ClickWheel();
         EngineLoop.Frame();
         AndroidJavaObject.adFinishes = true;
@@ -202,6 +202,9 @@ public class MergeDialogTests
         EngineLoop.Run(5.1f);
         Assert.True(Shown("5倍收益60秒"));
         Assert.Equal(5, view.m_IncomeMul);
+        gold = Play.User.Gold;
+        view.CarGoal(3);
+        Assert.Equal(gold + 500, Play.User.Gold);
         Assert.Equal("500%", view.m_IncomeMultiple.text);
         Assert.InRange(view.m_RewardMulTime, 59.5f, 60f);
         view.m_RewardMulTime = 0.05f;
@@ -335,7 +338,7 @@ public class MergeDialogTests
     {
         Board(1, 20);
         ShrinkView menu = ViewBase<ShrinkView>.Instance;
-        menu.ClickMenu();
+        Play.Run("press Canvas/MergerGameView/m_MenuBtn");
         Assert.True(menu.GetComponent<Image>().raycastTarget);
         menu.ClickMenu();
         Assert.False(menu.GetComponent<Image>().raycastTarget);
@@ -366,7 +369,7 @@ public class MergeDialogTests
         Assert.Equal(20, Play.User.Diamond);
         Assert.True(Dialog("TipsDialog") == null);
 
-        AndroidJavaObject.adFinishes = true;
+        Play.Run("ad watch");
         view.ClickDiamond();
         Press(Dialog("TipsDialog").GetComponent<TipsDialogView>().m_SureImg.transform);
         Assert.Equal(25, Play.User.Diamond);
