@@ -12,7 +12,10 @@ public class BallControl : ControlsBase<BallControl>
 
     public void LoadBallRgbDefine()
     {
-        if (m_dictBallRgb.Count > 0) { return; }
+        if (m_dictBallRgb.Count > 0)
+        {
+            return;
+        }
 
         List<BallRGBDefine> allConfig = Util.Singleton<ConfigDataManager>.Instance.LoadJson<BallRGBDefine>("BallRGB");
         for (int i = 0; i < allConfig.Count; ++i)
@@ -23,7 +26,10 @@ public class BallControl : ControlsBase<BallControl>
 
     public void LoadTargetBallDefine()
     {
-        if (m_dictTargetBall.Count > 0) { return; }
+        if (m_dictTargetBall.Count > 0)
+        {
+            return;
+        }
 
         List<TargetBallDefine> allConfig = Util.Singleton<ConfigDataManager>.Instance.LoadJson<TargetBallDefine>("TargetBall");
         for (int i = 0; i < allConfig.Count; ++i)

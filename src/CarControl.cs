@@ -28,7 +28,10 @@ public class CarControl : ControlsBase<CarControl>
     public void LoadCarGainDefine()
     {
         // Loads only once.
-        if (m_dictGainData.Count > 0) { return; }
+        if (m_dictGainData.Count > 0)
+        {
+            return;
+        }
 
         List<GainDefine> allConfig = Util.Singleton<ConfigDataManager>.Instance.LoadJson<GainDefine>("CarGain");
         for (int i = 0; i < allConfig.Count; ++i)

@@ -3,7 +3,7 @@ using UnityEngine;
 using LitJson;
 
 /// <summary>
-/// 配置表管理: each table is Resources/Config/&lt;name&gt;.json, an array of rows.
+/// Loads the data tables: each table is Resources/Config/&lt;name&gt;.json, an array of rows.
 /// </summary>
 public class ConfigDataManager : Util.Singleton<ConfigDataManager>
 {

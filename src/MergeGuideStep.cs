@@ -1,7 +1,7 @@
 namespace GUIDE
 {
     /// <summary>
-    /// 合成新手引导步骤; the values are compared with plain step numbers.
+    /// The steps of the merge board's tutorial guide; the values are compared with plain step numbers.
     /// </summary>
     public enum MergeGuideStep
     {

@@ -1320,7 +1320,8 @@ public class MergerGameView : ViewBase<MergerGameView>
         if (step == (int)GUIDE.MergeGuideStep.Step_3 || step == (int)GUIDE.MergeGuideStep.Step_5)
         {
             ControlsBase<PopDialogControl>.Instance.popTipsView(step == (int)GUIDE.MergeGuideStep.Step_3 ? "合成成功,飞机会在跑道上赚金币" : "获得金币,新手引导完成");
-            ControlsBase<UserBaseInfoControl>.Instance.setGuideStep(++step);
+            step++;
+            ControlsBase<UserBaseInfoControl>.Instance.setGuideStep(step);
         }
 
         if (step >= (int)GUIDE.MergeGuideStep.Step_6)
@@ -1328,7 +1329,15 @@ public class MergerGameView : ViewBase<MergerGameView>
             return;
         }
 
-        GameObject target = step <= (int)GUIDE.MergeGuideStep.Step_1 ? m_BuyCarBtn : step == (int)GUIDE.MergeGuideStep.Step_2 ? m_CarPark[0] : m_CarRoad;
+        GameObject target = m_CarRoad;
+        if (step <= (int)GUIDE.MergeGuideStep.Step_1)
+        {
+            target = m_BuyCarBtn;
+        }
+        else if (step == (int)GUIDE.MergeGuideStep.Step_2)
+        {
+            target = m_CarPark[0];
+        }
         m_GuideObj = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Guide/Guide"));
         m_GuideObj.transform.SetParent(target.transform, false);
     }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 资源加载, paths relative to Resources/.
+/// Loads assets by paths relative to Resources/.
 /// </summary>
 public static class ResourcesLoad
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using LitJson;
 
 /// <summary>
-/// 存档: the player as JSON in persistentDataPath/save.json.
+/// Saves the player as JSON in persistentDataPath/save.json.
 /// </summary>
 public class SaveDataManager : Util.Singleton<SaveDataManager>
 {
@@ -13,7 +13,10 @@ public class SaveDataManager : Util.Singleton<SaveDataManager>
 
     private string SavePath
     {
-        get { return Path.Combine(Application.persistentDataPath, "save.json"); }
+        get
+        {
+            return Path.Combine(Application.persistentDataPath, "save.json");
+        }
     }
 
     /// <summary>
@@ -29,7 +32,12 @@ public class SaveDataManager : Util.Singleton<SaveDataManager>
             info.CarList = new List<CarInfo>();
             foreach (Car car in ControlsBase<CarControl>.Instance.m_dictCarObj.Values)
             {
-                info.CarList.Add(new CarInfo { Id = car.m_CarId, parkId = car.m_ParkSpaceId, Lv = car.m_CarLv, price = car.m_CarPrice });
+                CarInfo saved = new CarInfo();
+                saved.Id = car.m_CarId;
+                saved.parkId = car.m_ParkSpaceId;
+                saved.Lv = car.m_CarLv;
+                saved.price = car.m_CarPrice;
+                info.CarList.Add(saved);
             }
             info.SpeedUpTime = (int)view.m_SpeedUpTime;
         }

@@ -1,5 +1,5 @@
 /// <summary>
-/// 场景管理 (the game's own; the engine's is named in full below).
+/// Loads the game's scenes (the game's own class; the engine's is named in full below).
 /// </summary>
 public class SceneManager : Util.Singleton<SceneManager>
 {

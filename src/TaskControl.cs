@@ -10,7 +10,10 @@ public class TaskControl : ControlsBase<TaskControl>
     public void LoadTaskDefine()
     {
         // Loads only once; rows are added in ID order, as the task view expects.
-        if (m_dictTaskData.Count > 0) { return; }
+        if (m_dictTaskData.Count > 0)
+        {
+            return;
+        }
 
         List<TaskDefine> allConfig = Util.Singleton<ConfigDataManager>.Instance.LoadJson<TaskDefine>("Task");
         allConfig.Sort((a, b) => a.ID.CompareTo(b.ID));

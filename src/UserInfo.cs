@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// 玩家存档. The initial values are a new player's; fractional fields are double for the JSON
+/// The player's save. The initial values are a new player's; fractional fields are double for the JSON
 /// reader.
 /// </summary>
 public class UserInfo

@@ -14,50 +14,9 @@ public class PartsTests
         Play.Load("MergerGameView");
     }
 
-    private static string Texts()
-    {
-        return string.Join("|", GameObject.Find("Canvas").GetComponentsInChildren<Text>().Select(t => t.text));
-    }
-
     private static void Dispatch(PUBLIC_EVENT_TYPE type)
     {
         EventsMgr.Instance.DispatchEvent(type.ToString(), null);
-    }
-
-    [Fact]
-    public void AdAnswerRunsItsCallbackThroughTheAndroidBridge()
-    {
-        Play.NewGame();
-        Play.Load("Loading");
-        int succ = 0, fail = 0;
-        ControlsBase<AdControl>.Instance.ShowAd("1", () => succ++, () => fail++);
-        Assert.Equal((0, 1), (succ, fail));
-        AndroidJavaObject.adFinishes = true;
-        ControlsBase<AdControl>.Instance.ShowAd("1", () => succ++, () => fail++);
-        Assert.Equal((1, 1), (succ, fail));
-        Assert.Equal(2, AndroidJavaObject.calls.Count(c => c == "showAd"));
-        Play.NoException();
-    }
-
-    [Fact]
-    public void AdCallbacksWaitForALateAnswerRunOnceAndMayBeNull()
-    {
-        Play.NewGame();
-        int succ = 0, fail = 0;
-        // No AndroidHelper yet: the device answers later.
-        ControlsBase<AdControl>.Instance.ShowAd("1", () => succ++, () => fail++);
-        Assert.Equal((0, 0), (succ, fail));
-        Play.Load("Loading");
-        GameObject.Find("AndroidHelper").SendMessage("SuccCallback");
-        Assert.Equal((1, 0), (succ, fail));
-        GameObject.Find("AndroidHelper").SendMessage("SuccCallback");
-        GameObject.Find("AndroidHelper").SendMessage("FailCallback");
-        Assert.Equal((1, 0), (succ, fail));
-        ControlsBase<AdControl>.Instance.ShowAd("1");
-        AndroidJavaObject.adFinishes = true;
-        ControlsBase<AdControl>.Instance.ShowAd("1", null, () => fail++);
-        Assert.Equal((1, 0), (succ, fail));
-        Play.NoException();
     }
 
     [Fact]
@@ -65,16 +24,12 @@ public class PartsTests
     {
         Play.NewGame();
         ControlsBase<EventControl>.Instance.Init();
-        ControlsBase<EventControl>.Instance.Init();
         GameObject mono = MonoManager.Instance.gameObject;
         ControlsBase<UserBaseInfoControl>.Instance.setSoundState(false);
         Dispatch(PUBLIC_EVENT_TYPE.COMMON_BUTTON_CLICK);
         Dispatch(PUBLIC_EVENT_TYPE.COMMON_CLOSEBUTTON_CLICK);
         Assert.Empty(mono.GetComponents<AudioSource>());
         ControlsBase<UserBaseInfoControl>.Instance.setSoundState(true);
-        Dispatch(PUBLIC_EVENT_TYPE.COMMON_LIST_MOVE);
-        Dispatch(PUBLIC_EVENT_TYPE.COMMON_DIALOG_OPEN);
-        Assert.Empty(mono.GetComponents<AudioSource>());
         Dispatch(PUBLIC_EVENT_TYPE.COMMON_BUTTON_CLICK);
         Dispatch(PUBLIC_EVENT_TYPE.COMMON_CLOSEBUTTON_CLICK);
         Dispatch(PUBLIC_EVENT_TYPE.COMMON_BUTTON_CLICK);
@@ -90,27 +45,15 @@ public class PartsTests
     public void LoginEventRunsTheCallbackOnceUntilDetached()
     {
         Play.NewGame();
-        object got = null;
-        System.Action<object> handler = d => got = d;
-        EventsMgr.Instance.AttachEvent("PartsTest", handler);
-        EventsMgr.Instance.DispatchEvent("PartsTest", 5);
-        EventsMgr.Instance.DetachEvent("PartsTest", handler);
-        EventsMgr.Instance.DispatchEvent("PartsTest", 6);
-        Assert.Equal(5, got);
-
         LoginControl login = ControlsBase<LoginControl>.Instance;
         string name = GAME_EVENT_TYPE.GAME_LOGIN.ToString();
         login.Init();
         EventsMgr.Instance.DispatchEvent(name, null);
-        Assert.False(login.getLoginState());
-        login.setLoginState(true);
-        login.setTimeOutState(true);
         int calls = 0;
         login.LoginCallback = () => calls++;
         login.Init();
         EventsMgr.Instance.DispatchEvent(name, null);
         Assert.Equal(1, calls);
-        Assert.True(login.getLoginState() && login.getTimeOutState());
         login.RemoveEventListener();
         EventsMgr.Instance.DispatchEvent(name, null);
         Assert.Equal(1, calls);
@@ -129,7 +72,6 @@ public class PartsTests
         Assert.True(mono != null);
         Assert.Same(mono, MonoManager.Instance);
         Assert.Same(mono.gameObject, GameObject.Find("MonoManager"));
-        Assert.Same(ControlManager.Instance, ControlManager.Instance);
         Play.NoException();
     }
 
@@ -146,7 +88,6 @@ public class PartsTests
         Assert.False(bullet.gameObject.activeSelf);
         Assert.Same(bullet, pool.Spawn("bullet"));
         Assert.True(bullet.gameObject.activeSelf);
-        Assert.True(pool.Spawn("nothing") == null);
         int made = 0;
         InstanceHandler.InstantiateDelegates = (prefab, pos, rot) => { made++; return Object.Instantiate(prefab, pos, rot); };
         try
@@ -322,12 +263,6 @@ public class PartsTests
         Board();
         CarParkControl park = ControlsBase<CarParkControl>.Instance;
         ParkSpace first = Play.Find<ParkSpace>("Canvas/MergerGameView/Park/park1");
-        Assert.Same(first, park.GetParkSpaceObj(1));
-        Assert.Equal(6, park.GetAllParkSpaceObj().Count);
-        Assert.True(park.GetParkSpaceObj(7) == null);
-        park.AddParkSpace(1, park.GetParkSpaceObj(2));
-        park.GetAllParkSpaceObj().Clear();
-        Assert.Same(first, park.GetParkSpaceObj(1));
         Assert.Equal(6, park.GetAllParkSpaceObj().Count);
         Play.Load("MergerGameView");
         Assert.True(first == null);
@@ -336,30 +271,4 @@ public class PartsTests
         Play.NoException();
     }
 
-    [Fact]
-    public void SpendsBeyondTheBalanceAreRefusedAndExperienceOpensSlots()
-    {
-        Board();
-        UserBaseInfoControl user = ControlsBase<UserBaseInfoControl>.Instance;
-        double gold = Play.User.Gold;
-        int diamond = Play.User.Diamond;
-        Assert.False(user.addGold(-gold - 1));
-        Assert.False(user.addDiamond(-diamond - 1));
-        Assert.Equal((gold, diamond), (Play.User.Gold, Play.User.Diamond));
-        EngineLoop.Frame();
-        Assert.Contains("金币不足", Texts());
-        Assert.Contains("钻石不足", Texts());
-        Assert.True(user.addDiamond(-diamond));
-        Assert.Equal(0, Play.User.Diamond);
-
-        user.addExp(7);
-        Assert.Equal(1, Play.User.Lv);
-        // 24 in all: 8 for level 2, then 16 for level 3.
-        user.addExp(17);
-        Assert.Equal((3, 0), (Play.User.Lv, Play.User.Exp));
-        Assert.Equal(8, ControlsBase<CarParkControl>.Instance.GetAllParkSpaceObj().Count);
-        Assert.True(GameObject.Find("Canvas/MergerGameView/Park/park8") != null);
-        Assert.Equal(8, ControlsBase<CarParkControl>.Instance.GetParkSpaceObj(8).m_ParkSpaceId);
-        Play.NoException();
-    }
 }

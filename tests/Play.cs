@@ -12,11 +12,28 @@ public static class Play
     /// <summary>What the engine printed since the game started (exceptions from scripts included).</summary>
     public static StringWriter Console;
 
-    /// <summary>A new player: an empty save folder, then a fresh run.</summary>
+    private static string s_SaveFolder;
+
+    static Play()
+    {
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => RemoveSaveFolder();
+    }
+
+    /// <summary>A new player: an empty save folder (the last test's is removed), then a fresh run.</summary>
     public static void NewGame()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
+        RemoveSaveFolder();
+        s_SaveFolder = Directory.CreateTempSubdirectory().FullName;
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", s_SaveFolder);
         Restart();
+    }
+
+    private static void RemoveSaveFolder()
+    {
+        if (s_SaveFolder != null && Directory.Exists(s_SaveFolder))
+        {
+            Directory.Delete(s_SaveFolder, true);
+        }
     }
 
     /// <summary>A fresh run on the same save: the engine and the game's controllers start anew.</summary>

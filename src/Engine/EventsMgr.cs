@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Engine
 {
     /// <summary>
-    /// 事件管理: listeners by event name.
+    /// Keeps the listeners by event name and dispatches events to them.
     /// </summary>
     public class EventsMgr
     {
