@@ -29,18 +29,17 @@ public class AndroidControl : ControlsBase<AndroidControl>
 
     public void SuccCallback()
     {
-        Action callback = m_SuccCallback;
-        m_SuccCallback = null;
-        m_FailCallback = null;
-        if (callback != null)
-        {
-            callback();
-        }
+        Answer(m_SuccCallback);
     }
 
     public void FailCallback()
     {
-        Action callback = m_FailCallback;
+        Answer(m_FailCallback);
+    }
+
+    /// <summary>Both pending callbacks are dropped before the chosen one runs.</summary>
+    private void Answer(Action callback)
+    {
         m_SuccCallback = null;
         m_FailCallback = null;
         if (callback != null)

@@ -108,7 +108,7 @@ namespace DG.Tweening
         readonly List<Part> parts = new List<Part>();
         internal float lastAppend;
 
-        internal Sequence() { ease = Ease.Linear; }
+        internal Sequence() { }
 
         internal Sequence Add(float at, Tween tween, TweenCallback callback)
         {
@@ -125,11 +125,6 @@ namespace DG.Tweening
 
         internal override void Render(float from, float to, bool fresh, int inc)
         {
-            if (ease != Ease.Linear && duration > 0)
-            {
-                from = DOTween.Eval(ease, from / duration) * duration;
-                to = DOTween.Eval(ease, to / duration) * duration;
-            }
             for (int i = 0; i < parts.Count && !killed; i++)
             {
                 Part p = parts[i];

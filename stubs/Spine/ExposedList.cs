@@ -22,11 +22,5 @@ namespace Spine
             if (Count == Items.Length) Capacity = Math.Max(4, Count * 2);
             Items[Count++] = item;
         }
-
-        public void Clear()
-        {
-            Array.Clear(Items, 0, Count);
-            Count = 0;
-        }
     }
 }

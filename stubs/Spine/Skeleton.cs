@@ -11,19 +11,18 @@ namespace Spine
     // The setup pose of a bone.
     public class BoneData
     {
-        public float x, y, scaleX = 1, scaleY = 1, shearX, shearY;
+        public float scaleX = 1, scaleY = 1, shearX, shearY;
     }
 
     // The current pose of a bone, starting at its setup pose.
     public class Bone
     {
         public BoneData data;
-        public float x, y, scaleX, scaleY, shearX, shearY;
+        public float scaleX, scaleY, shearX, shearY;
 
         public Bone(BoneData data)
         {
             this.data = data;
-            x = data.x; y = data.y;
             scaleX = data.scaleX; scaleY = data.scaleY;
             shearX = data.shearX; shearY = data.shearY;
         }

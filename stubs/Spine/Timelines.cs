@@ -2,19 +2,10 @@
 // on, not the runtime: written from that file's calls.
 namespace Spine
 {
-    public interface Timeline
-    {
-        void Apply(Skeleton skeleton, float lastTime, float time, ExposedList<Event> firedEvents, float alpha);
-    }
-
     // Keys are joined by straight lines: nothing here can set another curve.
-    public abstract class CurveTimeline : Timeline
+    public abstract class CurveTimeline
     {
-        readonly int frameCount;
-
-        public CurveTimeline(int frameCount) { this.frameCount = frameCount; }
-
-        public int FrameCount { get { return frameCount; } }
+        public CurveTimeline(int frameCount) { }
 
         public abstract void Apply(Skeleton skeleton, float lastTime, float time, ExposedList<Event> firedEvents, float alpha);
 
@@ -25,7 +16,7 @@ namespace Spine
         }
     }
 
-    // Keys of (time, x, y) that move a bone from its setup position.
+    // Keys of (time, x, y) for a bone; each subclass applies them to the part of the pose it changes.
     public class TranslateTimeline : CurveTimeline
     {
         public const int ENTRIES = 3;
@@ -37,7 +28,6 @@ namespace Spine
 
         public TranslateTimeline(int frameCount) : base(frameCount) { frames = new float[frameCount * ENTRIES]; }
 
-
         public void SetFrame(int frameIndex, float time, float x, float y)
         {
             frameIndex *= ENTRIES;
@@ -46,27 +36,8 @@ namespace Spine
             frames[frameIndex + Y] = y;
         }
 
-        public override void Apply(Skeleton skeleton, float lastTime, float time, ExposedList<Event> firedEvents, float alpha)
-        {
-            if (time < frames[0]) return;
-            Bone bone = skeleton.bones.Items[boneIndex];
-            float x, y;
-            if (time >= frames[frames.Length - ENTRIES])
-            {
-                x = frames[frames.Length + PREV_X];
-                y = frames[frames.Length + PREV_Y];
-            }
-            else
-            {
-                int i = Animation.binarySearch(frames, time, ENTRIES);
-                float t = frames[i + PREV_TIME];
-                float percent = GetCurvePercent(i / ENTRIES - 1, (time - t) / (frames[i] - t));
-                x = frames[i + PREV_X] + (frames[i + X] - frames[i + PREV_X]) * percent;
-                y = frames[i + PREV_Y] + (frames[i + Y] - frames[i + PREV_Y]) * percent;
-            }
-            bone.x += (bone.data.x + x - bone.x) * alpha;
-            bone.y += (bone.data.y + y - bone.y) * alpha;
-        }
+        // ScaleTimeline and ShearTimeline, the only kinds built, apply the keys themselves.
+        public override void Apply(Skeleton skeleton, float lastTime, float time, ExposedList<Event> firedEvents, float alpha) { }
     }
 
     public class Animation

@@ -11,8 +11,7 @@ namespace UnityEngine
         // Whether the pretend device reports a watched ad (SuccCallback) or not (FailCallback).
         public static bool adFinishes;
 
-        readonly string m_Name;
-        public AndroidJavaObject(string className) { m_Name = className; }
+        public AndroidJavaObject(string className) { }
 
         public T GetStatic<T>(string fieldName)
         {

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine, not the engine: the frame loop the host drives, and the script lifecycle.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine.Events;
@@ -15,9 +14,7 @@ namespace UnityEngine
 
         public static void Frame(float seconds = 0.02f)
         {
-            Time.unscaledDeltaTime = seconds;
             Time.deltaTime = seconds * Time.timeScale;
-            Time.fixedDeltaTime = Time.deltaTime;
             Time.time += Time.deltaTime;
             Lifecycle.RunStarts();
             Lifecycle.Phase("FixedUpdate");
@@ -48,7 +45,7 @@ namespace UnityEngine
             Lifecycle.s_PendingStarts.Clear();
             Lifecycle.s_PendingDestroys.Clear();
             SceneManagement.SceneManager.Clear();
-            Time.time = Time.deltaTime = Time.unscaledDeltaTime = Time.fixedDeltaTime = 0;
+            Time.time = Time.deltaTime = 0;
             Time.timeScale = 1;
             Input.mousePosition = Vector3.zero;
             Input.s_Released.Clear();
@@ -275,12 +272,6 @@ namespace UnityEngine
         {
             if ((object)original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.m_GameObject;
-            if ((object)src == null)
-            {
-                Object copy = original.ShallowCopy();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
             bool asset = withParent && (object)parent != null && parent.m_GameObject.m_Asset;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             List<(Component, Component)> pairs = new List<(Component, Component)>();
@@ -343,7 +334,7 @@ namespace UnityEngine
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return t.GetArrayRank() == 1 && Serialized(t.GetElementType());
-            if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serialized(t.GetGenericArguments()[0]);
+            if (t.IsGenericType) return false;
             return t != typeof(object) && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t);
         }
 
@@ -354,12 +345,6 @@ namespace UnityEngine
             {
                 Array copy = (Array)a.Clone();
                 for (int i = 0; i < copy.Length; i++) if (copy.GetValue(i) is Object) copy.SetValue(Remap(copy.GetValue(i), map), i);
-                return copy;
-            }
-            if (v is IList l && v.GetType().IsGenericType)
-            {
-                IList copy = (IList)Activator.CreateInstance(v.GetType());
-                foreach (object x in l) copy.Add(Remap(x, map));
                 return copy;
             }
             return v;

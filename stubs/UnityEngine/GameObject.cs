@@ -83,11 +83,9 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) { Lifecycle.Send(this, methodName, null, false); }
         public void SendMessage(string methodName, object value) { Lifecycle.Send(this, methodName, value, true); }
-        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, false); }
-        public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, true); }
-        void SendMessageUpwards(string methodName, object value, bool hasValue)
+        public void SendMessageUpwards(string methodName, object value)
         {
-            for (Transform t = m_Transform; (object)t != null; t = t.m_Parent) Lifecycle.Send(t.m_GameObject, methodName, value, hasValue);
+            for (Transform t = m_Transform; (object)t != null; t = t.m_Parent) Lifecycle.Send(t.m_GameObject, methodName, value, true);
         }
 
         // A name, or a path "a/b/c" (a leading "/" means from a root); live, active objects only.

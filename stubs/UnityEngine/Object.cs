@@ -28,7 +28,6 @@ namespace UnityEngine
         public override bool Equals(object other) { return other == null ? m_Destroyed : ReferenceEquals(this, other); }
         public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-        internal Object ShallowCopy() { Object c = (Object)MemberwiseClone(); c.m_Destroyed = false; return c; }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Lifecycle.Instantiate(original, null, false, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Lifecycle.Instantiate(original, parent, true, null); }
@@ -67,8 +66,6 @@ namespace UnityEngine
         public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
-        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine, not the engine: 2D physics components. Nothing moves or collides by itself.
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
+    public enum RigidbodyType2D { Dynamic = 0, Static = 2 }
 
     public sealed class Rigidbody2D : Component
     {
@@ -17,6 +17,5 @@ namespace UnityEngine
         public Collision2D(Collider2D other) { collider = other; }
         public Collider2D collider { get; }
         public Transform transform { get { return collider.transform; } }
-        public GameObject gameObject { get { return collider.gameObject; } }
     }
 }

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    [Flags] public enum HideFlags { None = 0, DontSave = 52 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2 }
-    [Flags] public enum DepthTextureMode { None = 0, Depth = 1 }
+    [Flags] public enum HideFlags { DontSave = 52 }
+    public enum RenderTextureFormat { Depth = 1, ARGBHalf = 2 }
+    [Flags] public enum DepthTextureMode { Depth = 1 }
 
     public sealed class Sprite : Object { }
 

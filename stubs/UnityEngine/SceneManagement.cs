@@ -10,17 +10,16 @@ namespace UnityEngine.SceneManagement
         public string name { get; }
     }
 
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     public static class SceneManager
     {
-        static string s_Active = "", s_Pending;
+        static string s_Pending;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         public static void LoadScene(string sceneName) { s_Pending = sceneName; }
         public static AsyncOperation LoadSceneAsync(string sceneName) { s_Pending = sceneName; return new AsyncOperation(); }
-        public static Scene GetActiveScene() { return new Scene(s_Active); }
 
         // Every root not kept by DontDestroyOnLoad is destroyed, then sceneLoaded is raised.
         internal static void LoadPending()
@@ -30,13 +29,12 @@ namespace UnityEngine.SceneManagement
             s_Pending = null;
             foreach (GameObject go in Lifecycle.s_Roots.ToArray()) if (!go.m_Keep) Lifecycle.DestroyNow(go);
             Lifecycle.FlushDestroys();
-            s_Active = name;
             if (sceneLoaded != null)
                 foreach (UnityAction<Scene, LoadSceneMode> h in sceneLoaded.GetInvocationList())
                     try { h(new Scene(name), LoadSceneMode.Single); } catch (Exception e) { Debug.LogException(e); }
         }
 
-        internal static void Clear() { s_Active = ""; s_Pending = null; }
+        internal static void Clear() { s_Pending = null; }
     }
 }
 

@@ -48,7 +48,6 @@ namespace UnityEngine
             set { m_LocalEuler = (object)m_Parent == null ? value : value - m_Parent.RawEuler(); }
         }
         Vector3 RawEuler() { return (object)m_Parent == null ? m_LocalEuler : m_LocalEuler + m_Parent.RawEuler(); }
-        public Quaternion localRotation { get { return Quaternion.Euler(localEulerAngles); } set { localEulerAngles = value.eulerAngles; } }
         public Quaternion rotation { get { return Quaternion.Euler(eulerAngles); } set { eulerAngles = value.eulerAngles; } }
 
         // Placeholder rule (a): a missing child along the path is made blank.
