@@ -1,4 +1,3 @@
-using System;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -19,8 +18,7 @@ public class ScrollRectCenter : MonoBehaviour, IBeginDragHandler, IEndDragHandle
     public void OnEndDrag(PointerEventData eventData)
     {
         Transform content = transform.Find("Viewport").Find("Content");
-        int index = (int)Math.Round((282.5f - content.localPosition.x) / 230f);
-        index = Math.Max(0, Math.Min(index, content.childCount - 1));
+        int index = Mathf.Clamp(Mathf.RoundToInt((282.5f - content.localPosition.x) / 230f), 0, content.childCount - 1);
         m_Tween = content.DOLocalMoveX(282.5f - 230 * index, 0.2f).SetEase(Ease.OutQuad);
         gameObject.SendMessageUpwards("SetChildIndex", index);
     }

@@ -62,6 +62,7 @@ namespace UnityEngine
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
+        public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
     }
 
     public static class Random
