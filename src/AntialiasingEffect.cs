@@ -178,7 +178,7 @@ public class AntialiasingEffect : MonoBehaviour {
 		while (createdMaterials.Count > 0) {
 			Material mat = createdMaterials[0];
 			createdMaterials.RemoveAt(0);
-			Destroy(mat);
+			DestroyImmediate(mat);
         }
 	}
 	

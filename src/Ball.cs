@@ -97,6 +97,8 @@ public class Ball : MonoBehaviour
 
     public void RotateBall()
     {
+        // A pooled ball comes back with the spin of its last life, which is ended first.
+        m_RotateTween.Kill();
         int rand = Random.Range(0, 2);
         if (rand == 0)
         {
@@ -413,7 +415,7 @@ public class Ball : MonoBehaviour
                     Vector2 velocity = item.Value.GetComponent<Rigidbody2D>().velocity;
                     item.Value.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
                     item.Value.m_RotateTween.Pause();
-                    m_TxtNum.color = Color.red;
+                    item.Value.m_TxtNum.color = Color.red;
                     DOTween.Sequence().AppendInterval(2.5f).AppendCallback(() =>
                     {
                         if (velocity != Vector2.zero)

@@ -15,8 +15,13 @@ public class CarGainView : MonoBehaviour {
     public Text[] Schedule;
     public Text[] Text;
     public Button[] LvUpBtn;
+    private Sprite[] m_LvUpSprite = new Sprite[3];
     // Use this for initialization
     void Start () {
+        for (int i = 0; i < 3; i++)
+        {
+            m_LvUpSprite[i] = LvUpBtn[i].GetComponent<Image>().sprite;
+        }
         RefreshView();
     }
 	
@@ -74,12 +79,16 @@ public class CarGainView : MonoBehaviour {
 
                         Schedule[i].text = temCarNum + "/" + item.Value.carNum;
                         // The button is greyed and made non-clickable when too few planes are
-                        // held. Nothing here sets it back when enough are held, so that state
-                        // depends on the prefab.
+                        // held, and gets the prefab's sprite and clicks back when enough are.
                         if (temCarNum < item.Value.carNum)
                         {
                             LvUpBtn[i].GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/rw/btn-wwc");
                             LvUpBtn[i].GetComponent<Button>().GetComponent<Image>().raycastTarget = false;
+                        }
+                        else
+                        {
+                            LvUpBtn[i].GetComponent<Image>().sprite = m_LvUpSprite[i];
+                            LvUpBtn[i].GetComponent<Image>().raycastTarget = true;
                         }
                     }
                 }
@@ -110,16 +119,16 @@ public class CarGainView : MonoBehaviour {
                         temList.Add(temItem.Value.m_CarId);
                     }
                 }
-                // Every plane of the required level is consumed, not just carNum of them. The ids
-                // are collected first because removing entries from m_dictCarObj while iterating
-                // it would throw.
+                // carNum planes of the required level are traded in; any others stay. The ids are
+                // collected first because removing entries from m_dictCarObj while iterating it
+                // would throw.
                 if (temList.Count < item.Value.carNum)
                 {
                     ControlsBase<PopDialogControl>.Instance.popTipsView("未满足升级条件");
                     return;
                 }
 
-                for (int i = 0; i < temList.Count; i++)
+                for (int i = 0; i < item.Value.carNum; i++)
                 {
 
                     // Before the plane is destroyed, its parking space is cleared via m_CarId = 0,
@@ -175,7 +184,7 @@ public class CarGainView : MonoBehaviour {
                     return;
                 }
 
-                for (int i = 0; i < temList.Count; i++)
+                for (int i = 0; i < item.Value.carNum; i++)
                 {
 
                     ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[ControlsBase<CarControl>.Instance.m_dictCarObj[temList[i]].m_ParkSpaceId].transform.Find("recover").gameObject.SetActive(false);
@@ -227,7 +236,7 @@ public class CarGainView : MonoBehaviour {
                     return;
                 }
 
-                for (int i = 0; i < temList.Count; i++)
+                for (int i = 0; i < item.Value.carNum; i++)
                 {
 
                     ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[ControlsBase<CarControl>.Instance.m_dictCarObj[temList[i]].m_ParkSpaceId].transform.Find("recover").gameObject.SetActive(false);

@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Popup that spends gold for m_CarGold units of the other currency; m_CarGold stays at least 1 and
-/// m_CarGoldRate is the gold price of one unit.
+/// Popup that spends gold for m_CarGold units of the other currency (UserInfo.CarGold); m_CarGold
+/// stays at least 1 and m_CarGoldRate is the gold price of one unit.
 /// </summary>
 public class CurrencyExchangeView : ViewBase<CurrencyExchangeView> 
 {
@@ -46,10 +46,11 @@ public class CurrencyExchangeView : ViewBase<CurrencyExchangeView>
     // click btn
     public void ClickExchange()
     {
-        // A negative amount spends gold; the reward dialog and refresh only run when addGold
-        // reports success.
+        // A negative amount spends gold; the units, the reward dialog and refresh only come when
+        // addGold reports success.
         if (UserBaseInfoControl.Instance.addGold(m_CarGold * (-m_CarGoldRate)))
         {
+            UserBaseInfoControl.Instance.m_UserInfo.CarGold += m_CarGold;
             var go = PopDialogControl.Instance.popSecPageDialog("Prefab/New/ShowReward");
             go.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/Merger/UI/new/icon_gold_02");
             go.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();

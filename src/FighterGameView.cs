@@ -56,6 +56,8 @@ public class FighterGameView : ViewBase<FighterGameView>
     private bool m_IsSpeedProp;
     private float m_SpeedPropTime;
     private bool m_IsDeformationProp;
+    // Fire-rate and firepower levels held before the deformation power-up, put back at its end.
+    private int[] m_AttributeLvBefore;
     private float m_DeformationPropTime;
     public SpawnPool m_BulletSpawnPool;
     public SpawnPool m_BallSpawnPool;
@@ -195,10 +197,9 @@ public class FighterGameView : ViewBase<FighterGameView>
         });
 
         // 游戏开始
+        // The view waits in standby with its menu shown; the first touch starts the round
+        // (onTouchEnter calls GameStart, which hides the menu).
         m_GameState = GameState.GAME_STANDBY;
-        // The state is set to standby just before this call, so GameStart always runs here and
-        // immediately puts the game into play.
-        GameStart();
     }
 
     public void InitView()
@@ -311,6 +312,8 @@ public class FighterGameView : ViewBase<FighterGameView>
             m_BallTime = m_BallInterval;
             m_BallNum = 0;
             m_CreateBallNum = 0;
+            // A new round offers its own revive.
+            m_IsRevive = false;
             // The score resets only from standby. After a completed level it carries into the next
             // level.
             if (m_GameState == GameState.GAME_STANDBY)
@@ -494,6 +497,8 @@ public class FighterGameView : ViewBase<FighterGameView>
                 {
                     Destroy(Effect);
                 });
+                if (!m_IsDeformationProp)
+                    m_AttributeLvBefore = (int[])ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo.Clone();
                 m_IsDeformationProp = true;
                 m_DeformationPropTime = 7f;
                 m_PropState[1].SetActive(true);
@@ -502,8 +507,8 @@ public class FighterGameView : ViewBase<FighterGameView>
                 int num = ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() + 7;
                 if (num > 40)
                     num = 40;
-                // This writes straight into the saved attribute levels. UsePropEnd(2) restores
-                // them from the unlocked car level's table entry, not from the values held before.
+                // This writes straight into the saved attribute levels. UsePropEnd(2) puts back
+                // the levels held before.
                 ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] = ControlsBase<CarControl>.Instance.m_ShootSpeed[num - 1];
                 ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[1] = ControlsBase<CarControl>.Instance.m_Firepower[num - 1];
                 m_Gun.transform.Find("gun").GetComponent<Image>().overrideSprite = ResourcesLoad.Load<Sprite>("Texture/Plane/C-plane_" + string.Format("{0:D2}",num));
@@ -545,10 +550,8 @@ public class FighterGameView : ViewBase<FighterGameView>
                     return;
                 m_IsDeformationProp = false;
                 m_PropState[1].gameObject.SetActive(false);
-                // Restoring uses getUnlockCarLv() - 1 as the index, so the unlocked car level must
-                // be at least 1.
-                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] = ControlsBase<CarControl>.Instance.m_ShootSpeed[ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 1];
-                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[1] = ControlsBase<CarControl>.Instance.m_Firepower[ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 1];
+                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] = m_AttributeLvBefore[0];
+                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[1] = m_AttributeLvBefore[1];
                 m_Gun.transform.Find("gun").GetComponent<Image>().overrideSprite = ResourcesLoad.Load<Sprite>("Texture/Plane/C-plane_" + string.Format("{0:D2}", ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv()));
                 break;
             case 3:

@@ -56,11 +56,11 @@ public class Gold : MonoBehaviour {
         int temAttrLv = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[2];
         m_Gold = m_Gold + temAttrLv*10/100;
 
-        // The leftover percent drives the extra coin. Random.Range(0, 100) gives 0..99, and the
-        // test is <=, so a leftover of 0 still succeeds one time in 100.
+        // The leftover percent is the chance of the extra coin. Random.Range(0, 100) gives 0..99,
+        // so a leftover of 0 never adds one.
         int temSurplus = temAttrLv * 10 % 100;
 
-        if (Random.Range(0, 100) <= temSurplus)
+        if (Random.Range(0, 100) < temSurplus)
         {
             m_Gold++;
         }

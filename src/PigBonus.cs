@@ -49,9 +49,10 @@ public class PigBonus : MonoBehaviour
                 Destroy(gameObject);
             });
             transform.Find("Bonus_Body_Effect_01").gameObject.SetActive(false);
-            // Zero duration hides the image at once while the object waits for its delayed
-            // destroy.
+            // Zero duration hides the image at once, and it takes no taps, while the object waits
+            // for its delayed destroy.
             GetComponent<Image>().DOFade(0, 0f);
+            GetComponent<Image>().raycastTarget = false;
         }
 	}
 

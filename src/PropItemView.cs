@@ -13,6 +13,8 @@ public class PropItemView : MonoBehaviour {
 
     bool m_IsFlicker;
 
+    Tween m_FlickerTween;
+
     void Start() {
     }
 	
@@ -39,8 +41,13 @@ public class PropItemView : MonoBehaviour {
     // 闪烁
     void Flicker()
     {
-        // The loop keeps fading every 0.5s until the object is destroyed.
-        DOTween.Sequence().Append(GetComponent<Image>().DOFade(0, 0.25f)).Append(GetComponent<Image>().DOFade(1, 0.25f)).SetLoops(-1).SetEase(Ease.Linear);
+        // The loop keeps fading every 0.5s until the object is destroyed, which ends it.
+        m_FlickerTween = DOTween.Sequence().Append(GetComponent<Image>().DOFade(0, 0.25f)).Append(GetComponent<Image>().DOFade(1, 0.25f)).SetLoops(-1).SetEase(Ease.Linear);
+    }
+
+    void OnDestroy()
+    {
+        m_FlickerTween.Kill();
     }
 
     void OnTriggerEnter2D(Collider2D collision)

@@ -9,7 +9,7 @@ public class ResetBall : MonoBehaviour
         {
             // A ball leaving this trigger is moved to local height 750 and put on layer null;
             // while held down it is sent falling slowly.
-            collision.transform.localPosition = new Vector3(collision.transform.position.x, 750);
+            collision.transform.localPosition = new Vector3(collision.transform.localPosition.x, 750);
             collision.gameObject.layer = LayerMask.NameToLayer("null");
             if (ViewBase<FighterGameView>.Instance.m_isMouseDown)
             {

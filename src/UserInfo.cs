@@ -17,6 +17,7 @@ public class UserInfo
     public bool SoundState = true;
     public bool VibrationState = true;
     public double SecondGold = 0;
+    public double CarGold = 0;
     public int SpeedUpTime = 0;
     public long RealTimeStamp = 0;
     public List<CarInfo> CarList = new List<CarInfo>();

@@ -14,10 +14,12 @@ public class FighterTests
     static string Text(GameObject go, string path) => go.transform.Find(path).GetComponent<Text>().text;
     static bool Tip(string text) => GameObject.Find("Canvas/Tips(Clone)") is GameObject tip && Text(tip, "content") == text;
 
+    // A round as the first touch starts it.
     static FighterGameView Round()
     {
         Play.NewGame();
         Play.Load("FighterGameView");
+        F.GameStart();
         return F;
     }
 
@@ -70,14 +72,19 @@ public class FighterTests
         Assert.Same(PoolManager.Pools["Bullet"], f.m_BulletSpawnPool);
         Assert.Same(PoolManager.Pools["Ball"], f.m_BallSpawnPool);
         Assert.Equal(new[] { 8, 3, 0 }, Play.User.AttributeLvInfo);
+        // The menu slides in and waits; the first touch starts the round and slides it out.
+        EngineLoop.Run(0.5f);
+        Assert.Equal(GameState.GAME_STANDBY, f.m_GameState);
+        Assert.Equal(-485, f.m_LvUpPanel.localPosition.y, 3);
+
+        // Level 1 numbers are 10..13, in the last colour band (up to 16): BallRGB row 10.
+        Ball ball = Hold(f);
         Assert.Equal(GameState.GAME_GAMING, f.m_GameState);
         Assert.Equal(20, f.m_TargetBallNum);
         Assert.Equal("2", f.m_TargetLv.text);
         Assert.Equal(16, f.m_dictBallColorLv[10]);
-        Assert.Empty(Balls());
-
-        // Level 1 numbers are 10..13, in the last colour band (up to 16): BallRGB row 10.
-        Ball ball = Hold(f);
+        EngineLoop.Run(0.5f);
+        Assert.Equal(-900, f.m_LvUpPanel.localPosition.y, 3);
         Assert.InRange(ball.m_Num, 10, 13);
         Assert.Equal(new Color(156 / 255f, 39 / 255f, 176 / 255f), ball.GetComponent<Image>().color);
         ball.m_Num = 2;
@@ -138,6 +145,7 @@ public class FighterTests
         Play.User.Level = 5;
         Play.Load("FighterGameView");
         FighterGameView f = F;
+        f.GameStart();
         f.m_TargetBallNum = 3;
         Hold(f);
         EngineLoop.Run(1.9f);
@@ -222,8 +230,14 @@ public class FighterTests
         Assert.Equal(1 / 20f, f.m_Schedule.fillAmount, 4);
         Transform blast = f.m_BallParent.GetComponentsInChildren<Transform>().Single(t => t.name.StartsWith("Blast_Theme_03"));
         Assert.Equal(where, blast.localPosition);
+        // The pool hands the ball back with a new spin in place of its old one: a quarter turn
+        // in 2.5 s.
+        Transform again = Balls()[0].transform;
+        float z = again.localEulerAngles.z;
         EngineLoop.Run(1.1f);
         Assert.True(blast == null);
+        EngineLoop.Run(1.4f);
+        Assert.Equal(90, System.Math.Abs((again.localEulerAngles.z - z + 360) % 360 - 180), 1);
         Play.NoException();
         Assert.Equal(new[] { 2, 2 }, sizes);
     }
@@ -259,6 +273,7 @@ public class FighterTests
         // Rate 6 + 100 = 106: 7 bullets a shot, the first shot of the cycle 8.
         f.Shot();
         Assert.Equal(8, Bullets().Length);
+        f.ClickLvUpBtn(0);
 
         // Deformation: the plane 7 levels above the unlocked one (8: rate 13, firepower 8).
         f.UsePropStart(2);
@@ -271,7 +286,7 @@ public class FighterTests
 
         EngineLoop.Run(3.6f);
         Assert.False(f.m_PropState[1].activeSelf || f.m_PropState[2].activeSelf);
-        Assert.Equal(new[] { 6, 1 }, Play.User.AttributeLvInfo.Take(2));
+        Assert.Equal(new[] { 7, 1 }, Play.User.AttributeLvInfo.Take(2));
         Assert.Equal("C-plane_01", gun.overrideSprite.name);
         f.Shot();
         Assert.Equal(9, Bullets().Length);
@@ -315,6 +330,7 @@ public class FighterTests
         Assert.Equal(Vector2.zero, body.velocity);
 
         EngineLoop.Run(0.3f);
+        f.m_BallParent.localPosition = new Vector3(100, 0);
         ball.transform.localPosition = new Vector3(30, -500);
         Play.Run("send " + View + "ResetBall OnTriggerExit2D " + BallPath);
         Assert.Equal(new Vector3(30, 750), ball.transform.localPosition);
@@ -457,10 +473,10 @@ public class FighterTests
         Play.Run("send " + View + "Gold/Gold(Clone) OnTriggerEnter2D " + View + "PlatformBox");
         Assert.Equal(1000, Play.User.Gold);
 
-        // 3 for the 11th to 15th ball, 1 for attribute level 10 (and one time in 100 another).
+        // 3 for the 11th to 15th ball, 1 for attribute level 10.
         Play.Run("send " + View + "Gold/Gold(Clone) OnTriggerEnter2D " + GunPath);
         int got = (int)Play.User.Gold - 1000;
-        Assert.InRange(got, 4, 5);
+        Assert.Equal(4, got);
         Assert.Equal(got + "￥", Text(f.m_GoldParent.gameObject, "txtGold(Clone)"));
         Assert.False(coin.GetComponent<Collider2D>().enabled);
         EngineLoop.Run(0.7f);

@@ -276,7 +276,7 @@ public class MergeDialogTests
     [Fact]
     public void PlaneGainsTradePlanesOfTheNeededLevel()
     {
-        MergerGameView view = Board(10, 10, 10, 3);
+        MergerGameView view = Board(10, 10, 10, 10, 9, 9, 3);
         view.ClickGain();
         EngineLoop.Frame();
         CarGainView gains = Dialog("CarGainView").GetComponent<CarGainView>();
@@ -284,13 +284,21 @@ public class MergeDialogTests
         gains.ClickSpeed();
         EngineLoop.Frame();
         Assert.Equal(1, Play.User.GainLv[1]);
-        Assert.Equal(new[] { 3 }, Levels());
+        Assert.Equal(new[] { 3, 9, 9, 10 }, Levels());
         Assert.Equal(0, ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[1].m_CarId);
         Assert.Equal(1.05f, Time.timeScale, 4);
 
+        // One level-10 plane is too few for the offline gain, until a merge makes a second.
+        Image offline = gains.LvUpBtn[0].GetComponent<Image>();
+        Assert.False(offline.raycastTarget);
+        Play.Run("drag 5 4", "wait 0.5");
+        gains.RefreshView();
+        Assert.True(offline.raycastTarget);
+        gains.ClickOffline();
+        Assert.Equal(1, Play.User.GainLv[0]);
         gains.ClickOffline();
         Assert.True(Shown("未满足升级条件"));
-        Assert.Equal(0, Play.User.GainLv[0]);
+        Assert.Equal(1, Play.User.GainLv[0]);
         Play.User.GainLv[2] = 10;
         gains.ClickExchange();
         Assert.Equal(10, Play.User.GainLv[2]);
@@ -322,6 +330,7 @@ public class MergeDialogTests
         exchange.ClickAdd();
         exchange.ClickExchange();
         Assert.Equal(5000, Play.User.Gold);
+        Assert.Equal(2, Play.User.CarGold);
         Assert.True(Dialog("ShowReward") != null);
 
         Object.Destroy(exchange.gameObject);

@@ -37,6 +37,7 @@ namespace UnityEngine
         }
 
         public static void Destroy(Object obj) { if ((object)obj != null) Lifecycle.QueueDestroy(obj); }
+        public static void DestroyImmediate(Object obj) { if ((object)obj != null) Lifecycle.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
