@@ -76,6 +76,7 @@ public class FighterTests
         EngineLoop.Run(0.5f);
         Assert.Equal(GameState.GAME_STANDBY, f.m_GameState);
         Assert.Equal(-485, f.m_LvUpPanel.localPosition.y, 3);
+        Assert.Empty(Balls());
 
         // Level 1 numbers are 10..13, in the last colour band (up to 16): BallRGB row 10.
         Ball ball = Hold(f);
