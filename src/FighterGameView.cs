@@ -642,8 +642,8 @@ public class FighterGameView : ViewBase<FighterGameView>
     /// <summary>
     /// 射击子弹方法
     /// </summary>
-    /// <param name="num"></param>
-    private void ShotBullet(int num)
+    /// <param name="bulletNum"></param>
+    private void ShotBullet(int bulletNum)
     {
         GameObject effect = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Gun_Effect/Gun_Effect_0" + (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.SelectThemeId + 1)));
         effect.transform.SetParent(m_Gun.transform.Find("muzzle"), false);
@@ -663,7 +663,7 @@ public class FighterGameView : ViewBase<FighterGameView>
         }
         // Bullets in one shot start at the gun and, after 0.02 s, slide 20 units apart, centered
         // on the gun. Example: 3 bullets move by -20, 0 and +20.
-        switch (num)
+        switch (bulletNum)
         {
             case 1:
                 Transform bullet = m_BulletSpawnPool.Spawn("bullet");
