@@ -581,14 +581,14 @@ public class FighterGameView : ViewBase<FighterGameView>
         int bulletNum = (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] + m_PropSpeed) / 15;
         // The remainder decides how many of the 15 shots in a cycle get an extra bullet, so the
         // average bullets per shot works out to rate / 15.
-        int secondBulletNum = (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] + m_PropSpeed) % 15;
+        int extraBulletNum = (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] + m_PropSpeed) % 15;
         // Below 15 the rate still fires one bullet per shot. The rate then only changes how often
         // shots happen, through m_ShotInterval.
         if (bulletNum < 1)
             ShotBullet(1);
         else
         {
-            if (secondBulletNum > 0)
+            if (extraBulletNum > 0)
             {
                 // m_BulletRow counts shots within the current 15-shot cycle. Resetting it together
                 // with m_BulletCount starts a new cycle, so the extra bullets are handed out
@@ -599,15 +599,15 @@ public class FighterGameView : ViewBase<FighterGameView>
                     m_BulletCount = 0;
                 }
                 // With a small remainder, the extra bullet goes on evenly spaced shots. Example:
-                // remainder 5 gives bC = 15 / 5 = 3, so shots 0, 3, 6, 9 and 12 fire 2 bullets and
+                // remainder 5 gives spacing = 15 / 5 = 3, so shots 0, 3, 6, 9 and 12 fire 2 bullets and
                 // the other 10 fire 1, which is 20 bullets over 15 shots.
-                if (secondBulletNum <= 7)
+                if (extraBulletNum <= 7)
                 {
                     // Integer division. Remainders 1 to 7 give spacings 15, 7, 5, 3, 3, 2 and 2.
                     // m_BulletCount caps the extra bullets at the remainder, even when the spacing
                     // would allow more.
-                    int bC = 15 / secondBulletNum;
-                    if (m_BulletRow % bC == 0 && m_BulletCount < secondBulletNum)
+                    int spacing = 15 / extraBulletNum;
+                    if (m_BulletRow % spacing == 0 && m_BulletCount < extraBulletNum)
                     {
                         m_BulletCount++;
                         ShotBullet(bulletNum + 1);
@@ -618,14 +618,14 @@ public class FighterGameView : ViewBase<FighterGameView>
                 else
                 {
                     // With a large remainder, the code instead counts the shots that fire one
-                    // bullet fewer. Example: rate 27 gives bulletNum 1, remainder 12 and sSN = 2 *
+                    // bullet fewer. Example: rate 27 gives bulletNum 1, remainder 12 and shortShotNum = 2 *
                     // 15 - 27 = 3, so shots 0, 5 and 10 fire 1 bullet and the other 12 fire 2,
                     // which is 27 bullets over 15 shots.
-                    int sSN = (bulletNum + 1) * 15 - (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] + m_PropSpeed);
-                    // sSN runs from 1 to 7 here because the remainder is 8 to 14, so the divisor
+                    int shortShotNum = (bulletNum + 1) * 15 - (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] + m_PropSpeed);
+                    // shortShotNum runs from 1 to 7 here because the remainder is 8 to 14, so the divisor
                     // is never zero.
-                    int bC = 15 / sSN;
-                    if (m_BulletRow % bC == 0 && m_BulletCount < sSN)
+                    int spacing = 15 / shortShotNum;
+                    if (m_BulletRow % spacing == 0 && m_BulletCount < shortShotNum)
                     {
                         m_BulletCount++;
                         ShotBullet(bulletNum);
