@@ -488,14 +488,14 @@ public class FighterGameView : ViewBase<FighterGameView>
                 explosion.transform.SetParent(m_PropParent, false);
                 break;
             case 2:
-                GameObject Effect = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Cloud_Effect_01"));
-                Effect.transform.SetParent(m_Gun.transform.parent, false);
-                Effect.transform.localPosition = m_Gun.transform.localPosition;
+                GameObject effect = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Cloud_Effect_01"));
+                effect.transform.SetParent(m_Gun.transform.parent, false);
+                effect.transform.localPosition = m_Gun.transform.localPosition;
                 // The effect lives for 2 * timeScale seconds. Because DOTween scales time by
                 // timeScale, this comes to about 2 real seconds.
                 DOTween.Sequence().AppendInterval(2 * Time.timeScale).AppendCallback(() =>
                 {
-                    Destroy(Effect);
+                    Destroy(effect);
                 });
                 if (!m_IsDeformationProp)
                     m_AttributeLvBefore = (int[])ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo.Clone();
@@ -503,15 +503,15 @@ public class FighterGameView : ViewBase<FighterGameView>
                 m_DeformationPropTime = 7f;
                 m_PropState[1].SetActive(true);
                 // The deformation power-up borrows stats from 7 car levels above the unlocked one,
-                // capped at 40. The tables are indexed num - 1, so they need at least 40 entries.
-                int num = ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() + 7;
-                if (num > 40)
-                    num = 40;
+                // capped at 40. The tables are indexed carLv - 1, so they need at least 40 entries.
+                int carLv = ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() + 7;
+                if (carLv > 40)
+                    carLv = 40;
                 // This writes straight into the saved attribute levels. UsePropEnd(2) puts back
                 // the levels held before.
-                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] = ControlsBase<CarControl>.Instance.m_ShootSpeed[num - 1];
-                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[1] = ControlsBase<CarControl>.Instance.m_Firepower[num - 1];
-                m_Gun.transform.Find("gun").GetComponent<Image>().overrideSprite = ResourcesLoad.Load<Sprite>("Texture/Plane/C-plane_" + string.Format("{0:D2}",num));
+                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] = ControlsBase<CarControl>.Instance.m_ShootSpeed[carLv - 1];
+                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[1] = ControlsBase<CarControl>.Instance.m_Firepower[carLv - 1];
+                m_Gun.transform.Find("gun").GetComponent<Image>().overrideSprite = ResourcesLoad.Load<Sprite>("Texture/Plane/C-plane_" + string.Format("{0:D2}",carLv));
                 break;
             case 3:
                 m_IsSpeedProp = true;
@@ -537,12 +537,12 @@ public class FighterGameView : ViewBase<FighterGameView>
             case 1:
                 break;
             case 2:
-                GameObject Effect = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Cloud_Effect_01"));
-                Effect.transform.SetParent(m_Gun.transform.parent, false);
-                Effect.transform.localPosition = m_Gun.transform.localPosition;
+                GameObject effect = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Cloud_Effect_01"));
+                effect.transform.SetParent(m_Gun.transform.parent, false);
+                effect.transform.localPosition = m_Gun.transform.localPosition;
                 DOTween.Sequence().AppendInterval(2 * Time.timeScale).AppendCallback(() =>
                 {
-                    Destroy(Effect);
+                    Destroy(effect);
                 });
                 // The cloud effect plays even when the power-up is not active. The guard only
                 // stops the stats from being restored twice.
