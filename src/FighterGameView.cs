@@ -1074,10 +1074,10 @@ public class FighterGameView : ViewBase<FighterGameView>
         }
         else
         {
-            int bN = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level + 16;
-            if (bN > 32)
-                bN = 32;
-            if (CountBallNum() >= bN)
+            int maxBallNum = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level + 16;
+            if (maxBallNum > 32)
+                maxBallNum = 32;
+            if (CountBallNum() >= maxBallNum)
             {
                 return;
             }
@@ -1148,35 +1148,35 @@ public class FighterGameView : ViewBase<FighterGameView>
         // is expected to move it to a colliding layer.
         ball.gameObject.layer = LayerMask.NameToLayer("null");
 
-        float InitNumMin = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level;
+        float initNumMin = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level;
 
         // Lower bound of the ball's number, which grows with level. Example at level 1: 4 * 12 *
         // 4^1.04 / 20 ≈ 48 * 4.23 / 20 ≈ 10.2.
-        InitNumMin = (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level + 3) * 12 * Mathf.Pow(ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level + 3, 1.04f) / (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level + 19);
+        initNumMin = (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level + 3) * 12 * Mathf.Pow(ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level + 3, 1.04f) / (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level + 19);
         
         #region 校正平均值
         // The count never goes below 1, so the ratio below stays positive on the first spawn.
-        float CreateBallNum = 1;  // 防止第一帧创建后除0问题
-        if (m_CreateBallNum > CreateBallNum)
-            CreateBallNum = m_CreateBallNum;
-        int temp = (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] + ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[1]) / 4;  // 枪火力修正
-        if (temp < ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level)
-            temp = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level;
-        float InitNumMax = Mathf.CeilToInt(ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level * CreateBallNum / m_TargetBallNum) * Random.Range(ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level, temp);
+        float createdBallNum = 1;  // 防止第一帧创建后除0问题
+        if (m_CreateBallNum > createdBallNum)
+            createdBallNum = m_CreateBallNum;
+        int gunPower = (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] + ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[1]) / 4;  // 枪火力修正
+        if (gunPower < ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level)
+            gunPower = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level;
+        float initNumMax = Mathf.CeilToInt(ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level * createdBallNum / m_TargetBallNum) * Random.Range(ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level, gunPower);
         #endregion
         // This assignment replaces the value computed in the region above, so only this formula
         // sets the upper bound. Example at level 1: 48 * 4^1.22 / 20 ≈ 48 * 5.43 / 20 ≈ 13.0, so
-        // at level 1 InitNum lands in 10 to 13.
-        InitNumMax = (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level + 3) * 12 * Mathf.Pow(ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level + 3, 1.22f) / (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level + 19);
+        // at level 1 initNum lands in 10 to 13.
+        initNumMax = (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level + 3) * 12 * Mathf.Pow(ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level + 3, 1.22f) / (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level + 19);
         // This keeps the range from being inverted. The exponent 1.22 is larger than 1.04, so max
         // already exceeds min for every positive level.
-        if (InitNumMax < InitNumMin)
-            InitNumMax = InitNumMin;
+        if (initNumMax < initNumMin)
+            initNumMax = initNumMin;
         // The float version of Random.Range includes both ends. The int cast truncates, so the
         // maximum is reached only when the draw hits it exactly.
-        int InitNum = (int)Random.Range(InitNumMin, InitNumMax);
+        int initNum = (int)Random.Range(initNumMin, initNumMax);
 
-        ball.GetComponent<Ball>().m_InitNum = InitNum;
+        ball.GetComponent<Ball>().m_InitNum = initNum;
         ball.GetComponent<Ball>().m_Lv = lv;
         ball.GetComponent<Ball>().InitBall();
         ball.DOLocalRotate(new Vector3(0, 0, Random.Range(0, 361)), 0);
@@ -1201,9 +1201,9 @@ public class FighterGameView : ViewBase<FighterGameView>
         }
         // The ball spawns on one half of the top edge and drifts toward the center. When spawned
         // on the left half it gets +0.15 x velocity; when spawned on the right half it gets -0.15.
-        int seed2 = Random.Range(0, 2);
+        int side = Random.Range(0, 2);
         // 创建的位置
-        if (seed2 == 0)
+        if (side == 0)
         {
             ball.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Dynamic;
             int posx = 0;
