@@ -75,7 +75,7 @@ public class FighterGameView : ViewBase<FighterGameView>
         // The fire-rate level is in shots per second. Example: level 8 gives 0.125 s between
         // shots. The floor of 0.05 s limits firing to 20 shots per second, and FixedUpdate further
         // limits it to one shot per physics step.
-        m_ShotInterval = 1f/ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0];
+        m_ShotInterval = 1f/ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.ShootSpeed];
         if (m_ShotInterval <= 0.05f)
             m_ShotInterval = 0.05f;
     }
@@ -509,8 +509,8 @@ public class FighterGameView : ViewBase<FighterGameView>
                     carLv = 40;
                 // This writes straight into the saved attribute levels. UsePropEnd(2) puts back
                 // the levels held before.
-                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] = ControlsBase<CarControl>.Instance.m_ShootSpeed[carLv - 1];
-                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[1] = ControlsBase<CarControl>.Instance.m_Firepower[carLv - 1];
+                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.ShootSpeed] = ControlsBase<CarControl>.Instance.m_ShootSpeed[carLv - 1];
+                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.Firepower] = ControlsBase<CarControl>.Instance.m_Firepower[carLv - 1];
                 m_Gun.transform.Find("gun").GetComponent<Image>().overrideSprite = ResourcesLoad.Load<Sprite>("Texture/Plane/C-plane_" + string.Format("{0:D2}",carLv));
                 break;
             case 3:
@@ -550,8 +550,8 @@ public class FighterGameView : ViewBase<FighterGameView>
                     return;
                 m_IsDeformationProp = false;
                 m_PropState[1].gameObject.SetActive(false);
-                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] = m_AttributeLvBefore[0];
-                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[1] = m_AttributeLvBefore[1];
+                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.ShootSpeed] = m_AttributeLvBefore[(int)DEFINE.AttributeType.ShootSpeed];
+                ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.Firepower] = m_AttributeLvBefore[(int)DEFINE.AttributeType.Firepower];
                 m_Gun.transform.Find("gun").GetComponent<Image>().overrideSprite = ResourcesLoad.Load<Sprite>("Texture/Plane/C-plane_" + string.Format("{0:D2}", ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv()));
                 break;
             case 3:
@@ -578,10 +578,10 @@ public class FighterGameView : ViewBase<FighterGameView>
         // Shots fired per burst come from the combined rate (fire-rate level plus the speed
         // power-up bonus): every full 15 adds one bullet per shot, and the remainder is spread
         // over a 15-shot cycle. Example: rate 20 gives bulletNum 1 and remainder 5.
-        int bulletNum = (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] + m_PropSpeed) / 15;
+        int bulletNum = (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.ShootSpeed] + m_PropSpeed) / 15;
         // The remainder decides how many of the 15 shots in a cycle get an extra bullet, so the
         // average bullets per shot works out to rate / 15.
-        int extraBulletNum = (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] + m_PropSpeed) % 15;
+        int extraBulletNum = (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.ShootSpeed] + m_PropSpeed) % 15;
         // Below 15 the rate still fires one bullet per shot. The rate then only changes how often
         // shots happen, through m_ShotInterval.
         if (bulletNum < 1)
@@ -621,7 +621,7 @@ public class FighterGameView : ViewBase<FighterGameView>
                     // bullet fewer. Example: rate 27 gives bulletNum 1, remainder 12 and shortShotNum = 2 *
                     // 15 - 27 = 3, so shots 0, 5 and 10 fire 1 bullet and the other 12 fire 2,
                     // which is 27 bullets over 15 shots.
-                    int shortShotNum = (bulletNum + 1) * 15 - (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] + m_PropSpeed);
+                    int shortShotNum = (bulletNum + 1) * 15 - (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.ShootSpeed] + m_PropSpeed);
                     // shortShotNum runs from 1 to 7 here because the remainder is 8 to 14, so the divisor
                     // is never zero.
                     int spacing = 15 / shortShotNum;
@@ -1159,7 +1159,7 @@ public class FighterGameView : ViewBase<FighterGameView>
         float createdBallNum = 1;  // 防止第一帧创建后除0问题
         if (m_CreateBallNum > createdBallNum)
             createdBallNum = m_CreateBallNum;
-        int gunPower = (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] + ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[1]) / 4;  // 枪火力修正
+        int gunPower = (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.ShootSpeed] + ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.Firepower]) / 4;  // 枪火力修正
         if (gunPower < ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level)
             gunPower = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level;
         float initNumMax = Mathf.CeilToInt(ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level * createdBallNum / m_TargetBallNum) * Random.Range(ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.Level, gunPower);
@@ -1531,7 +1531,7 @@ public class FighterGameView : ViewBase<FighterGameView>
                 // per level. Example: level 3 shows 130%.
                 if (tag == 0)
                 {
-                    m_LvUpView[i].transform.Find("attribute").GetComponent<Text>().text = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0] + "发/秒";
+                    m_LvUpView[i].transform.Find("attribute").GetComponent<Text>().text = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.ShootSpeed] + "发/秒";
                 }
                 else
                 {
@@ -1568,7 +1568,7 @@ public class FighterGameView : ViewBase<FighterGameView>
             ClickLvUpPanel(tag);
             // Only the fire-rate level changes the shot interval. It is recomputed here with the
             // same 0.05 s floor as in Start.
-            m_ShotInterval = 1f / ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[0];
+            m_ShotInterval = 1f / ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.ShootSpeed];
             if (m_ShotInterval <= 0.05f)
                 m_ShotInterval = 0.05f;
         }
