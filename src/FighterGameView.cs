@@ -1030,8 +1030,7 @@ public class FighterGameView : ViewBase<FighterGameView>
         // This is the weighted count of balls on screen, using the same 1, 2, 4, 8 weights as
         // spawning. Balls of any other level add nothing.
         int count = 0;
-        List<Ball> balls = ControlsBase<BallControl>.Instance.GetAllBallObj();
-        foreach (var ball in balls)
+        foreach (var ball in ControlsBase<BallControl>.Instance.GetAllBallObj())
         {
             switch (ball.m_Lv)
             {
