@@ -1506,11 +1506,11 @@ public class FighterGameView : ViewBase<FighterGameView>
             if (i == tag)
             {
                 Dictionary<int, LvUpDefine> dictGoldDefine = new Dictionary<int, LvUpDefine>();
-                List<LvUpDefine> list = ConfigDataManager.Instance.LoadJson<LvUpDefine>("LvUp");
-                for (int j = 0; j < list.Count; j++)
+                List<LvUpDefine> lvUpDefines = ConfigDataManager.Instance.LoadJson<LvUpDefine>("LvUp");
+                for (int j = 0; j < lvUpDefines.Count; j++)
                 {
                     // Duplicate IDs in the LvUp table make Dictionary.Add throw.
-                    dictGoldDefine.Add(list[j].ID, list[j]);
+                    dictGoldDefine.Add(lvUpDefines[j].ID, lvUpDefines[j]);
                 }
                 m_LvUpView[i].SetActive(true);
                 int price = 1;
@@ -1547,10 +1547,10 @@ public class FighterGameView : ViewBase<FighterGameView>
     public void ClickLvUpBtn(int tag)
     {
         Dictionary<int, LvUpDefine> dictGoldDefine = new Dictionary<int, LvUpDefine>();
-        List<LvUpDefine> list = ConfigDataManager.Instance.LoadJson<LvUpDefine>("LvUp");
-        for (int i = 0; i < list.Count; i++)
+        List<LvUpDefine> lvUpDefines = ConfigDataManager.Instance.LoadJson<LvUpDefine>("LvUp");
+        for (int i = 0; i < lvUpDefines.Count; i++)
         {
-            dictGoldDefine.Add(list[i].ID, list[i]);
+            dictGoldDefine.Add(lvUpDefines[i].ID, lvUpDefines[i]);
         }
         int price = 1;
         if (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[tag] + 1 <= 10)
