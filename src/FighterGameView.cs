@@ -190,8 +190,8 @@ public class FighterGameView : ViewBase<FighterGameView>
                 {
                     // A copy of i is taken for each pass so that each lambda captures its own
                     // index.
-                    int t = i;
-                    DOTween.Sequence().Append(DOTween.Sequence().AppendInterval(3f).Append(m_LvUpView[t].transform.Find("btn").DOLocalRotate(new Vector3(0, 0, 5), 0.2f)).Append(m_LvUpView[t].transform.Find("btn").DOLocalRotate(new Vector3(0, 0, -5), 0.2f)).Append(m_LvUpView[t].transform.Find("btn").DOLocalRotate(new Vector3(0, 0, 5), 0.2f)).Append(m_LvUpView[t].transform.Find("btn").DOLocalRotate(new Vector3(0, 0, -5), 0.2f)).Append(m_LvUpView[t].transform.Find("btn").DOLocalRotate(new Vector3(0, 0, 0), 0.2f))).SetLoops(-1);
+                    int viewIndex = i;
+                    DOTween.Sequence().Append(DOTween.Sequence().AppendInterval(3f).Append(m_LvUpView[viewIndex].transform.Find("btn").DOLocalRotate(new Vector3(0, 0, 5), 0.2f)).Append(m_LvUpView[viewIndex].transform.Find("btn").DOLocalRotate(new Vector3(0, 0, -5), 0.2f)).Append(m_LvUpView[viewIndex].transform.Find("btn").DOLocalRotate(new Vector3(0, 0, 5), 0.2f)).Append(m_LvUpView[viewIndex].transform.Find("btn").DOLocalRotate(new Vector3(0, 0, -5), 0.2f)).Append(m_LvUpView[viewIndex].transform.Find("btn").DOLocalRotate(new Vector3(0, 0, 0), 0.2f))).SetLoops(-1);
                 }
             });
         });
