@@ -334,65 +334,65 @@ public class MergerGameView : ViewBase<MergerGameView>
     /// </summary>
     public string GoldConversion(double gold)
     {
-        double tempGodl = gold;
-        string str = tempGodl.ToString("N0");
+        double tempGold = gold;
+        string goldText = tempGold.ToString("N0");
         if (gold >= Mathf.Pow(10, 36))
         {
-            tempGodl = tempGodl / Mathf.Pow(10, 33);
-            str = ((int)tempGodl).ToString("N0") + "ag";
+            tempGold = tempGold / Mathf.Pow(10, 33);
+            goldText = ((int)tempGold).ToString("N0") + "ag";
         }
         else if (gold >= Mathf.Pow(10, 33))
         {
-            tempGodl = tempGodl / Mathf.Pow(10, 30);
-            str = ((int)tempGodl).ToString("N0") + "af";
+            tempGold = tempGold / Mathf.Pow(10, 30);
+            goldText = ((int)tempGold).ToString("N0") + "af";
         }
         else if (gold >= Mathf.Pow(10, 30))
         {
-            tempGodl = tempGodl / Mathf.Pow(10, 27);
-            str = ((int)tempGodl).ToString("N0") + "ae";
+            tempGold = tempGold / Mathf.Pow(10, 27);
+            goldText = ((int)tempGold).ToString("N0") + "ae";
         }
         else if (gold >= Mathf.Pow(10, 27))
         {
-            tempGodl = tempGodl / Mathf.Pow(10, 24);
-            str = ((int)tempGodl).ToString("N0") + "ad";
+            tempGold = tempGold / Mathf.Pow(10, 24);
+            goldText = ((int)tempGold).ToString("N0") + "ad";
         }
         else if (gold >= Mathf.Pow(10, 24))
         {
-            tempGodl = tempGodl / Mathf.Pow(10, 21);
-            str = ((int)tempGodl).ToString("N0") + "ac";
+            tempGold = tempGold / Mathf.Pow(10, 21);
+            goldText = ((int)tempGold).ToString("N0") + "ac";
         }
         else if (gold >= Mathf.Pow(10, 21))
         {
-            tempGodl = tempGodl / Mathf.Pow(10, 18);
-            str = ((int)tempGodl).ToString("N0") + "ab";
+            tempGold = tempGold / Mathf.Pow(10, 18);
+            goldText = ((int)tempGold).ToString("N0") + "ab";
         }
         else if (gold >= Mathf.Pow(10, 18))
         {
-            tempGodl = tempGodl / Mathf.Pow(10, 15);
-            str = ((int)tempGodl).ToString("N0") + "aa";
+            tempGold = tempGold / Mathf.Pow(10, 15);
+            goldText = ((int)tempGold).ToString("N0") + "aa";
         }
         else if (gold >= Mathf.Pow(10, 15))
         {
-            tempGodl = tempGodl / Mathf.Pow(10, 12);
-            str = ((int)tempGodl).ToString("N0") + "T";
+            tempGold = tempGold / Mathf.Pow(10, 12);
+            goldText = ((int)tempGold).ToString("N0") + "T";
         }
         else if (gold >= Mathf.Pow(10, 12))
         {
-            tempGodl = tempGodl / Mathf.Pow(10, 9);
-            str = ((int)tempGodl).ToString("N0") + "B";
+            tempGold = tempGold / Mathf.Pow(10, 9);
+            goldText = ((int)tempGold).ToString("N0") + "B";
         }
         else if (gold >= Mathf.Pow(10, 9))
         {
-            tempGodl = tempGodl / Mathf.Pow(10, 6);
-            str = ((int)tempGodl).ToString("N0") + "M";
+            tempGold = tempGold / Mathf.Pow(10, 6);
+            goldText = ((int)tempGold).ToString("N0") + "M";
         }
         else if (gold >= Mathf.Pow(10, 6))
         {
-            tempGodl = tempGodl / Mathf.Pow(10, 3);
-            str = ((int)tempGodl).ToString("N0") + "K";
+            tempGold = tempGold / Mathf.Pow(10, 3);
+            goldText = ((int)tempGold).ToString("N0") + "K";
         }
 
-        return str;
+        return goldText;
     }
 
     /// <summary>
