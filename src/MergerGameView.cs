@@ -211,7 +211,7 @@ public class MergerGameView : ViewBase<MergerGameView>
         // registered in the loop above, or the dictionary lookup throws.
         foreach (KeyValuePair<int, CarInfo> entry in ControlsBase<CarControl>.Instance.m_dictCarInfo)
         {
-            GameObject car = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Car/Car")) as GameObject;
+            GameObject car = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Car/Car"));
             car.transform.SetParent(ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[entry.Value.parkId].transform, false);
             car.transform.localPosition = new Vector3(0, 20);
             car.GetComponent<Car>().m_CarId = entry.Value.Id;
@@ -452,7 +452,7 @@ public class MergerGameView : ViewBase<MergerGameView>
         ControlsBase<UserBaseInfoControl>.Instance.setGuideStep(ControlsBase<UserBaseInfoControl>.Instance.getGuideStep() + 1);
         ShowGuide();
 
-        GameObject effect = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Buy_Car_Effect_01")) as GameObject;
+        GameObject effect = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Buy_Car_Effect_01"));
         effect.transform.SetParent(m_BuyCarNeedGold.transform.parent, false);
 
         DOTween.Sequence().AppendInterval(1 * Time.timeScale).AppendCallback(()=> {
@@ -557,7 +557,7 @@ public class MergerGameView : ViewBase<MergerGameView>
                 {
                     if (ControlsBase<UserBaseInfoControl>.Instance.addDiamond(-lv))
                     {
-                        GameObject car = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Car/Car")) as GameObject;
+                        GameObject car = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Car/Car"));
                         car.transform.SetParent(entry.Value.transform, false);
                         car.transform.localPosition = new Vector3(0, 20);
                         car.GetComponent<Car>().m_CarId = carId;
@@ -597,7 +597,7 @@ public class MergerGameView : ViewBase<MergerGameView>
                             }
                         }
 
-                        GameObject itemCar = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Car/itemCar")) as GameObject;
+                        GameObject itemCar = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Car/itemCar"));
                         itemCar.GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/Plane_Parking/plane_" + string.Format("{0:D2}", lv));
                         itemCar.GetComponent<Image>().SetNativeSize();
                         itemCar.transform.SetParent(m_BuyCarBtn.transform, false);
@@ -650,7 +650,7 @@ public class MergerGameView : ViewBase<MergerGameView>
                     // if addGold refuses the negative amount.
                     if (ControlsBase<UserBaseInfoControl>.Instance.addGold(-gold))
                     {
-                        GameObject car = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Car/Car")) as GameObject;
+                        GameObject car = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Car/Car"));
                         car.transform.SetParent(entry.Value.transform, false);
                         car.transform.localPosition = new Vector3(0, 20);
                         car.GetComponent<Car>().m_CarId = carId;
@@ -686,7 +686,7 @@ public class MergerGameView : ViewBase<MergerGameView>
                             }
                         }
 
-                        GameObject itemCar = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Car/itemCar")) as GameObject;
+                        GameObject itemCar = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Car/itemCar"));
                         itemCar.GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/Plane_Parking/plane_" + string.Format("{0:D2}", lv));
                         itemCar.GetComponent<Image>().SetNativeSize();
                         itemCar.transform.SetParent(m_BuyCarBtn.transform, false);
@@ -752,11 +752,11 @@ public class MergerGameView : ViewBase<MergerGameView>
         GameObject go = null;
         if (m_IsSpeedUp)
         {
-             go = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/RoadCar/SpeedUpPig")) as GameObject;
+             go = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/RoadCar/SpeedUpPig"));
         }
         else
         {
-             go = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/RoadCar/Pig")) as GameObject;
+             go = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/RoadCar/Pig"));
         }
 
         go.transform.SetParent(m_CarRoad.transform, false);
@@ -1037,7 +1037,7 @@ public class MergerGameView : ViewBase<MergerGameView>
                 }
 
                 ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.GetCarCount[lv - 1]++;
-                GameObject car = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Car/Car")) as GameObject;
+                GameObject car = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Car/Car"));
                 car.transform.SetParent(entry.Value.transform, false);
                 car.transform.localPosition = new Vector3(0, 20);
                 car.GetComponent<Car>().m_CarId = carId;
@@ -1052,7 +1052,7 @@ public class MergerGameView : ViewBase<MergerGameView>
                 entry.Value.m_CarId = carId;
                 CalculationSecondGold();
 
-                GameObject gift = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Gift/Gift")) as GameObject;
+                GameObject gift = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Gift/Gift"));
                 gift.transform.SetParent(entry.Value.transform.parent.parent, false);
                 gift.transform.localPosition = new Vector3(0, 1080);
                 gift.transform.DOLocalMove(entry.Value.transform.localPosition + new Vector3(0, 20), 1 * Time.timeScale);
