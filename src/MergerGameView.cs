@@ -54,7 +54,7 @@ public class MergerGameView : ViewBase<MergerGameView>
     private float m_PigBonusInterval = 15;
     private float m_PigBonusTime = 0;
     private float m_GiftCarInterval = 60;
-    private float m_GifCarTime = 0;
+    private float m_GiftCarTime = 0;
 
     private Tween m_SpeedUpTween;
     private GameObject m_GuideObj;
@@ -86,7 +86,7 @@ public class MergerGameView : ViewBase<MergerGameView>
             // does not make piggy bonuses or gift planes arrive sooner. Both timers only run once
             // the tutorial has reached Step_6.
             m_PigBonusTime += Time.deltaTime / Time.timeScale;
-            m_GifCarTime += Time.deltaTime / Time.timeScale;
+            m_GiftCarTime += Time.deltaTime / Time.timeScale;
         }
 
         if (m_IsSpeedUp)
@@ -127,11 +127,11 @@ public class MergerGameView : ViewBase<MergerGameView>
             PigBonus();
         }
             
-        if (m_GifCarTime >= m_GiftCarInterval)
+        if (m_GiftCarTime >= m_GiftCarInterval)
         {
             // The gift timer restarts from zero even when no parking slot is free, and GiftCar
             // then spawns nothing.
-            m_GifCarTime = 0;
+            m_GiftCarTime = 0;
             GiftCar();
         }
     }
