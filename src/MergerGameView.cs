@@ -299,19 +299,19 @@ public class MergerGameView : ViewBase<MergerGameView>
     /// </summary>
     public void CalculationSecondGold()
     {
-        List<Car> list = ControlsBase<CarControl>.Instance.GetAllCarObj();
+        List<Car> cars = ControlsBase<CarControl>.Instance.GetAllCarObj();
         double gold = 0;
-        for (int i=0;i<list.Count;i++)
+        for (int i=0;i<cars.Count;i++)
         {
             // Per-plane income is 25·2^(lv-1) divided by max(1, 6 - 0.25·lv). For example, level 4
             // gives 200 / 5 = 40, and from level 20 up the divisor stays at 1.
-            double tempGold = 25 * Mathf.Pow(2, list[i].m_CarLv - 1);
-            double L = -0.25 * list[i].m_CarLv + 6;
-            if (L<1)
+            double tempGold = 25 * Mathf.Pow(2, cars[i].m_CarLv - 1);
+            double divisor = -0.25 * cars[i].m_CarLv + 6;
+            if (divisor<1)
             {
-                L = 1;
+                divisor = 1;
             }
-            gold += tempGold / L;
+            gold += tempGold / divisor;
         }
 
         // The stored rate is the base rate without any boost. Only the displayed and cached
