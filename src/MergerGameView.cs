@@ -122,8 +122,7 @@ public class MergerGameView : ViewBase<MergerGameView>
             m_PigBonusTime = 0;
             // The int overload of Random.Range excludes its upper bound, so the next piggy bonus
             // comes 30 to 59 whole seconds later.
-            int rang = Random.Range(30, 60);
-            m_PigBonusInterval = rang;
+            m_PigBonusInterval = Random.Range(30, 60);
             PigBonus();
         }
             
