@@ -408,13 +408,13 @@ public class MergerGameView : ViewBase<MergerGameView>
             GameObject go = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/LvUp/LvUp");
             go.transform.Find("background").Find("lv").GetComponent<Text>().text = ControlsBase<UserBaseInfoControl>.Instance.getLv() + "";
 
-            List<ParkSpace> list = ControlsBase<CarParkControl>.Instance.GetAllParkSpaceObj();
+            List<ParkSpace> parkSpaces = ControlsBase<CarParkControl>.Instance.GetAllParkSpaceObj();
             // The new slot is the one right after those already registered. This relies on slots
             // being registered in array order and on m_CarPark having more entries than that
             // count.
-            m_CarPark[list.Count].SetActive(true);
-            m_CarPark[list.Count].GetComponent<ParkSpace>().m_ParkSpaceId = list.Count+1;
-            ControlsBase<CarParkControl>.Instance.AddParkSpace(list.Count + 1, m_CarPark[list.Count].GetComponent<ParkSpace>());
+            m_CarPark[parkSpaces.Count].SetActive(true);
+            m_CarPark[parkSpaces.Count].GetComponent<ParkSpace>().m_ParkSpaceId = parkSpaces.Count+1;
+            ControlsBase<CarParkControl>.Instance.AddParkSpace(parkSpaces.Count + 1, m_CarPark[parkSpaces.Count].GetComponent<ParkSpace>());
         }
         else
         {
@@ -426,8 +426,8 @@ public class MergerGameView : ViewBase<MergerGameView>
                 carLv = 40;
             }
 
-            int rang = Random.Range(40,50);
-            double gold = ControlsBase<CarControl>.Instance.m_FirstPrice[carLv - 1] / rang;
+            int divisor = Random.Range(40,50);
+            double gold = ControlsBase<CarControl>.Instance.m_FirstPrice[carLv - 1] / divisor;
 
             ControlsBase<UserBaseInfoControl>.Instance.addGold(gold);
 
