@@ -528,11 +528,11 @@ public class MergerGameView : ViewBase<MergerGameView>
 
                 // The equipped discount (type 2, matched by DiscountLv) takes off its effect as a
                 // fraction. For example, an effect of 0.2 turns 144 into 115.2.
-                foreach (KeyValuePair<int, EquipDefine> entry1 in ControlsBase<EquipControl>.Instance.m_dictEquipData)
+                foreach (KeyValuePair<int, EquipDefine> equipEntry in ControlsBase<EquipControl>.Instance.m_dictEquipData)
                 {
-                    if (entry1.Value.type==2 && ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv == entry1.Value.lv)
+                    if (equipEntry.Value.type==2 && ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv == equipEntry.Value.lv)
                     {
-                        gold -= gold * entry1.Value.effect;
+                        gold -= gold * equipEntry.Value.effect;
                     }
                 }
 
