@@ -573,8 +573,7 @@ public class MergerGameView : ViewBase<MergerGameView>
                         // one level.
                         if (lv == ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 4 && ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() >= 6)
                         {
-                            int val = Random.Range(0, 5);
-                            if (val == 0)
+                            if (Random.Range(0, 5) == 0)
                             {
                                 GameObject go = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/FreeUpgrade/FreeUpgrade");
                                 go.GetComponent<FreeUpgrade>().PlayAnimation(lv);
@@ -662,8 +661,7 @@ public class MergerGameView : ViewBase<MergerGameView>
                         bool isFreeUpgrade = false;
                         if (lv == ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 4 && ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() >= 6)
                         {
-                            int val = Random.Range(0, 5);
-                            if (val == 0)
+                            if (Random.Range(0, 5) == 0)
                             {
                                 GameObject go = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/FreeUpgrade/FreeUpgrade");
                                 go.GetComponent<FreeUpgrade>().PlayAnimation(lv);
