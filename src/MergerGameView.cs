@@ -487,14 +487,14 @@ public class MergerGameView : ViewBase<MergerGameView>
             ControlsBase<AdControl>.Instance.ShowAd("4",null);
         }
 
-        bool isParkSpace = false;
+        bool foundFreeSpace = false;
         foreach (KeyValuePair<int, ParkSpace> entry in ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj)
         {
             if (entry.Value.m_CarId == 0)
             {
                 int carId = 0;
 
-                isParkSpace = true;
+                foundFreeSpace = true;
                 // The lowest unused plane id from 1 to 15 is taken. If all fifteen are in use,
                 // carId stays 0.
                 for (int i = 1; i <= 15; i++)
@@ -728,7 +728,7 @@ public class MergerGameView : ViewBase<MergerGameView>
         }
 
         // The tip shows only when no slot had m_CarId 0. A failed payment does not show it.
-        if (!isParkSpace)
+        if (!foundFreeSpace)
         {
             ControlsBase<PopDialogControl>.Instance.popTipsView("没有更多空间");
         }
