@@ -195,14 +195,14 @@ public class MergerGameView : ViewBase<MergerGameView>
             }
         }
 
-        int carLv = ControlsBase<UserBaseInfoControl>.Instance.getLv();
-        carLv = ControlsBase<UserBaseInfoControl>.Instance.getLv();
-        if (carLv >= 10)
+        int playerLv = ControlsBase<UserBaseInfoControl>.Instance.getLv();
+        playerLv = ControlsBase<UserBaseInfoControl>.Instance.getLv();
+        if (playerLv >= 10)
         {
-            carLv = 10;
+            playerLv = 10;
         }
 
-        int n = 0;
+        int loadedCount = 0;
 
         ControlsBase<CarControl>.Instance.Clear();
         ControlsBase<CarControl>.Instance.Clear();
@@ -223,7 +223,7 @@ public class MergerGameView : ViewBase<MergerGameView>
             // The slot records the plane id, so BuyCar and GiftCar treat it as taken.
             ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[entry.Value.parkId].m_CarId = entry.Value.Id;
 
-            n++;
+            loadedCount++;
         }
             
         CalculationSecondGold();
