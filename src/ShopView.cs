@@ -48,12 +48,12 @@ public class ShopView : ViewBase<ShopView>
 		}
 		// Discount fraction from the type-2 equip whose lv matches the user's DiscountLv, e.g. 0.1
 		// shows "10%". It stays 0 when no level matches, and then the discount badge is hidden.
-		double num = 0.0;
+		double discountRate = 0.0;
 		foreach (KeyValuePair<int, EquipDefine> equip in ControlsBase<EquipControl>.Instance.m_dictEquipData)
 		{
 			if (equip.Value.type == 2 && ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv == equip.Value.lv)
 			{
-				num = equip.Value.effect;
+				discountRate = equip.Value.effect;
 			}
 		}
 		int[] buyCarCount = ControlsBase<UserBaseInfoControl>.Instance.getBuyCarCount();
@@ -79,9 +79,9 @@ public class ShopView : ViewBase<ShopView>
 			}
 			// This runs after the lock check, so a nonzero discount makes the badge text visible
 			// but does not re-enable a badge a locked row already hid.
-			if (num != 0.0)
+			if (discountRate != 0.0)
 			{
-				gameObject.transform.Find("discount").Find("rate").GetComponent<Text>().text = num * 100.0 + "%";
+				gameObject.transform.Find("discount").Find("rate").GetComponent<Text>().text = discountRate * 100.0 + "%";
 			}
 			else
 			{
@@ -96,16 +96,16 @@ public class ShopView : ViewBase<ShopView>
 			else
 			{
 				gameObject.transform.Find("freeBtn").gameObject.SetActive(true);
-				bool flag = false;
+				bool hasEmptySpace = false;
 				foreach (KeyValuePair<int, ParkSpace> item in ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj)
 				{
 					if (item.Value.m_CarId == 0)
 					{
-						flag = true;
+						hasEmptySpace = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!hasEmptySpace)
 				{
 					gameObject.transform.Find("freeBtn").gameObject.SetActive(false);
 				}
@@ -115,16 +115,16 @@ public class ShopView : ViewBase<ShopView>
 			if (index + 1 == ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 4)
 			{
 				gameObject.transform.Find("discountBtn").gameObject.SetActive(false);
-				bool flag2 = false;
-				foreach (KeyValuePair<int, ParkSpace> item2 in ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj)
+				bool hasEmptySpace = false;
+				foreach (KeyValuePair<int, ParkSpace> item in ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj)
 				{
-					if (item2.Value.m_CarId == 0)
+					if (item.Value.m_CarId == 0)
 					{
-						flag2 = true;
+						hasEmptySpace = true;
 						break;
 					}
 				}
-				if (!flag2)
+				if (!hasEmptySpace)
 				{
 					gameObject.transform.Find("discountBtn").gameObject.SetActive(false);
 				}
@@ -196,12 +196,12 @@ public class ShopView : ViewBase<ShopView>
 			// uses m_SecondPrice, and higher counts extend the same geometric ratio.
 			if (buyCarCount[index] == 0)
 			{
-				double num2 = ControlsBase<CarControl>.Instance.m_FirstPrice[index];
-				foreach (KeyValuePair<int, EquipDefine> equip2 in ControlsBase<EquipControl>.Instance.m_dictEquipData)
+				double price = ControlsBase<CarControl>.Instance.m_FirstPrice[index];
+				foreach (KeyValuePair<int, EquipDefine> equip in ControlsBase<EquipControl>.Instance.m_dictEquipData)
 				{
-					if (equip2.Value.type == 2 && ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv == equip2.Value.lv)
+					if (equip.Value.type == 2 && ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv == equip.Value.lv)
 					{
-						num2 -= num2 * equip2.Value.effect;
+						price -= price * equip.Value.effect;
 					}
 				}
 				// Rows whose index+4 is at least the unlock level show the level number instead of
@@ -213,17 +213,17 @@ public class ShopView : ViewBase<ShopView>
 				}
 				else
 				{
-					gameObject.transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(num2);
+					gameObject.transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(price);
 				}
 			}
 			else if (buyCarCount[index] == 1)
 			{
-				double num3 = ControlsBase<CarControl>.Instance.m_SecondPrice[index];
-				foreach (KeyValuePair<int, EquipDefine> equip3 in ControlsBase<EquipControl>.Instance.m_dictEquipData)
+				double price = ControlsBase<CarControl>.Instance.m_SecondPrice[index];
+				foreach (KeyValuePair<int, EquipDefine> equip in ControlsBase<EquipControl>.Instance.m_dictEquipData)
 				{
-					if (equip3.Value.type == 2 && ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv == equip3.Value.lv)
+					if (equip.Value.type == 2 && ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv == equip.Value.lv)
 					{
-						num3 -= num3 * equip3.Value.effect;
+						price -= price * equip.Value.effect;
 					}
 				}
 				if (index + 2 >= ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 2)
@@ -232,7 +232,7 @@ public class ShopView : ViewBase<ShopView>
 				}
 				else
 				{
-					gameObject.transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(num3);
+					gameObject.transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(price);
 				}
 			}
 			else
@@ -240,12 +240,12 @@ public class ShopView : ViewBase<ShopView>
 				// With F the first price, S the second and n the buy count, this is
 				// F²/S·(S/F)^(n+1) = F·(S/F)^n, so n=2 gives S²/F, e.g. F=100, S=120 gives 144.
 				// Mathf.Pow works in float, which loses precision for large prices.
-				double num4 = Mathf.Pow(ControlsBase<CarControl>.Instance.m_FirstPrice[index], 2f) / ControlsBase<CarControl>.Instance.m_SecondPrice[index] * Mathf.Pow(ControlsBase<CarControl>.Instance.m_SecondPrice[index] / ControlsBase<CarControl>.Instance.m_FirstPrice[index], buyCarCount[index] + 1);
-				foreach (KeyValuePair<int, EquipDefine> equip4 in ControlsBase<EquipControl>.Instance.m_dictEquipData)
+				double price = Mathf.Pow(ControlsBase<CarControl>.Instance.m_FirstPrice[index], 2f) / ControlsBase<CarControl>.Instance.m_SecondPrice[index] * Mathf.Pow(ControlsBase<CarControl>.Instance.m_SecondPrice[index] / ControlsBase<CarControl>.Instance.m_FirstPrice[index], buyCarCount[index] + 1);
+				foreach (KeyValuePair<int, EquipDefine> equip in ControlsBase<EquipControl>.Instance.m_dictEquipData)
 				{
-					if (equip4.Value.type == 2 && ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv == equip4.Value.lv)
+					if (equip.Value.type == 2 && ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv == equip.Value.lv)
 					{
-						num4 -= num4 * equip4.Value.effect;
+						price -= price * equip.Value.effect;
 					}
 				}
 				if (index + 2 >= ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 2)
@@ -254,7 +254,7 @@ public class ShopView : ViewBase<ShopView>
 				}
 				else
 				{
-					gameObject.transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(num4);
+					gameObject.transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(price);
 				}
 			}
 			m_ShopItem.Add(gameObject);
@@ -349,12 +349,12 @@ public class ShopView : ViewBase<ShopView>
 		int[] buyCarCount = ControlsBase<UserBaseInfoControl>.Instance.getBuyCarCount();
 		if (buyCarCount[item] == 0)
 		{
-			double num = ControlsBase<CarControl>.Instance.m_FirstPrice[item];
+			double price = ControlsBase<CarControl>.Instance.m_FirstPrice[item];
 			foreach (KeyValuePair<int, EquipDefine> equip in ControlsBase<EquipControl>.Instance.m_dictEquipData)
 			{
 				if (equip.Value.type == 2 && ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv == equip.Value.lv)
 				{
-					num -= num * equip.Value.effect;
+					price -= price * equip.Value.effect;
 				}
 			}
 			if (item + 2 >= ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 2)
@@ -363,17 +363,17 @@ public class ShopView : ViewBase<ShopView>
 			}
 			else
 			{
-				m_ShopItem[item].transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(num);
+				m_ShopItem[item].transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(price);
 			}
 		}
 		else if (buyCarCount[item] == 1)
 		{
-			double num2 = ControlsBase<CarControl>.Instance.m_SecondPrice[item];
-			foreach (KeyValuePair<int, EquipDefine> equip2 in ControlsBase<EquipControl>.Instance.m_dictEquipData)
+			double price = ControlsBase<CarControl>.Instance.m_SecondPrice[item];
+			foreach (KeyValuePair<int, EquipDefine> equip in ControlsBase<EquipControl>.Instance.m_dictEquipData)
 			{
-				if (equip2.Value.type == 2 && ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv == equip2.Value.lv)
+				if (equip.Value.type == 2 && ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv == equip.Value.lv)
 				{
-					num2 -= num2 * equip2.Value.effect;
+					price -= price * equip.Value.effect;
 				}
 			}
 			if (item + 2 >= ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 2)
@@ -382,17 +382,17 @@ public class ShopView : ViewBase<ShopView>
 			}
 			else
 			{
-				m_ShopItem[item].transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(num2);
+				m_ShopItem[item].transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(price);
 			}
 		}
 		else
 		{
-			double num3 = Mathf.Pow(ControlsBase<CarControl>.Instance.m_FirstPrice[item], 2f) / ControlsBase<CarControl>.Instance.m_SecondPrice[item] * Mathf.Pow(ControlsBase<CarControl>.Instance.m_SecondPrice[item] / ControlsBase<CarControl>.Instance.m_FirstPrice[item], buyCarCount[item] + 1);
-			foreach (KeyValuePair<int, EquipDefine> equip3 in ControlsBase<EquipControl>.Instance.m_dictEquipData)
+			double price = Mathf.Pow(ControlsBase<CarControl>.Instance.m_FirstPrice[item], 2f) / ControlsBase<CarControl>.Instance.m_SecondPrice[item] * Mathf.Pow(ControlsBase<CarControl>.Instance.m_SecondPrice[item] / ControlsBase<CarControl>.Instance.m_FirstPrice[item], buyCarCount[item] + 1);
+			foreach (KeyValuePair<int, EquipDefine> equip in ControlsBase<EquipControl>.Instance.m_dictEquipData)
 			{
-				if (equip3.Value.type == 2 && ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv == equip3.Value.lv)
+				if (equip.Value.type == 2 && ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv == equip.Value.lv)
 				{
-					num3 -= num3 * equip3.Value.effect;
+					price -= price * equip.Value.effect;
 				}
 			}
 			if (item + 2 >= ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 2)
@@ -401,7 +401,7 @@ public class ShopView : ViewBase<ShopView>
 			}
 			else
 			{
-				m_ShopItem[item].transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(num3);
+				m_ShopItem[item].transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(price);
 			}
 		}
 	}
