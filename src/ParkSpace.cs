@@ -316,22 +316,22 @@ public class ParkSpace : MonoBehaviour,IDropHandler {
                 // uses the first price, 1 the second, otherwise
                 // first²/second·(second/first)^(count+1). Example: first 100, second 150, count 2
                 // gives 100²/150·1.5³ = 225.
-                int[] cou = ControlsBase<UserBaseInfoControl>.Instance.getBuyCarCount();
+                int[] buyCarCount = ControlsBase<UserBaseInfoControl>.Instance.getBuyCarCount();
                 double price = 0;
-                if (cou[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv - 1] == 0)
+                if (buyCarCount[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv - 1] == 0)
                 {
                     // Index is level minus one because m_CarLv has already been incremented, so
                     // these arrays are indexed from level 1 at position 0.
                     price = ControlsBase<CarControl>.Instance.m_FirstPrice[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv - 1];
                 }
-                else if(cou[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv - 1]==1)
+                else if(buyCarCount[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv - 1]==1)
                 {
                     price = ControlsBase<CarControl>.Instance.m_SecondPrice[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv - 1];
                 }
                 else
                 {
                     price = Mathf.Pow(ControlsBase<CarControl>.Instance.m_FirstPrice[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv - 1],2) / ControlsBase<CarControl>.Instance.m_SecondPrice[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv - 1] * 
-                    Mathf.Pow(ControlsBase<CarControl>.Instance.m_SecondPrice[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv - 1]/ ControlsBase<CarControl>.Instance.m_FirstPrice[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv - 1], cou[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv - 1] + 1);
+                    Mathf.Pow(ControlsBase<CarControl>.Instance.m_SecondPrice[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv - 1]/ ControlsBase<CarControl>.Instance.m_FirstPrice[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv - 1], buyCarCount[ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv - 1] + 1);
                 }
 
                 // 修改车位上车的升级价格
@@ -466,7 +466,7 @@ public class ParkSpace : MonoBehaviour,IDropHandler {
                 // The old slot and the current occupant must be saved before m_CarId is
                 // overwritten, or the displaced plane would have no place to go.
                 int oldParkId = ControlsBase<CarControl>.Instance.m_dictCarObj[ViewBase<MergerGameView>.Instance.m_PickCarId].m_ParkSpaceId;
-                int old = m_CarId;
+                int oldCarId = m_CarId;
 
                 // 互换车的位置编号
                 ControlsBase<CarControl>.Instance.m_dictCarObj[ViewBase<MergerGameView>.Instance.m_PickCarId].m_ParkSpaceId = m_ParkSpaceId;
@@ -475,16 +475,16 @@ public class ParkSpace : MonoBehaviour,IDropHandler {
 
                 // The displaced plane goes to the dragged plane's old slot, so both slot ids and
                 // both car ids stay paired.
-                ControlsBase<CarControl>.Instance.m_dictCarObj[old].transform.SetParent(ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[oldParkId].transform, true);
-                ControlsBase<CarControl>.Instance.m_dictCarObj[old].transform.localPosition = new Vector3(0, 20);
+                ControlsBase<CarControl>.Instance.m_dictCarObj[oldCarId].transform.SetParent(ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[oldParkId].transform, true);
+                ControlsBase<CarControl>.Instance.m_dictCarObj[oldCarId].transform.localPosition = new Vector3(0, 20);
 
-                ControlsBase<CarControl>.Instance.m_dictCarObj[old].m_ParkSpaceId = oldParkId;
+                ControlsBase<CarControl>.Instance.m_dictCarObj[oldCarId].m_ParkSpaceId = oldParkId;
 
-                ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[oldParkId].m_CarId = old;
+                ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[oldParkId].m_CarId = oldCarId;
 
                 // 创建新的车
                 GameObject itemCarTemp1 = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Car/itemCar"));
-                itemCarTemp1.GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/Plane_Parking/plane_" + string.Format("{0:D2}", ControlsBase<CarControl>.Instance.m_dictCarObj[old].m_CarLv));
+                itemCarTemp1.GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/Plane_Parking/plane_" + string.Format("{0:D2}", ControlsBase<CarControl>.Instance.m_dictCarObj[oldCarId].m_CarLv));
                 itemCarTemp1.GetComponent<Image>().SetNativeSize();
                 // The second copy starts at this slot and flies to the old slot, mirroring the
                 // first.
@@ -492,7 +492,7 @@ public class ParkSpace : MonoBehaviour,IDropHandler {
                 itemCarTemp1.transform.localPosition = new Vector3(0,20);
                 itemCarTemp1.transform.localScale = new Vector3(0.3f, 0.3f);
 
-                Car tempCar1 = ControlsBase<CarControl>.Instance.m_dictCarObj[old];
+                Car tempCar1 = ControlsBase<CarControl>.Instance.m_dictCarObj[oldCarId];
                 // 碰撞效果
                 DOTween.Sequence().AppendCallback(() =>
                 {
