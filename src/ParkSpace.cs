@@ -135,7 +135,7 @@ public class ParkSpace : MonoBehaviour,IDropHandler {
         {
             // Moving to an empty slot is blocked until guide step 6; the pick is cleared so the
             // held plane is not carried further.
-            if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep()<6)
+            if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep()<(int)GUIDE.MergeGuideStep.Step_6)
             {
                 // Unlike the blocked swap path, this branch does not restore the plane's opacity,
                 // which was halved on pickup.
@@ -195,7 +195,7 @@ public class ParkSpace : MonoBehaviour,IDropHandler {
             if (ControlsBase<CarControl>.Instance.m_dictCarObj[m_CarId].m_CarLv == ControlsBase<CarControl>.Instance.m_dictCarObj[ViewBase<MergerGameView>.Instance.m_PickCarId].m_CarLv)
             {
                 // 判断是否完成了新手引导
-                if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep()<6&&ControlsBase<UserBaseInfoControl>.Instance.getGuideStep()==2&&m_ParkSpaceId!=1)
+                if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep()<(int)GUIDE.MergeGuideStep.Step_6&&ControlsBase<UserBaseInfoControl>.Instance.getGuideStep()==(int)GUIDE.MergeGuideStep.Step_2&&m_ParkSpaceId!=1)
                 {
                     // During guide step 2 only slot 1 may receive the merge; the first condition
                     // (<6) is already implied by ==2.
@@ -224,11 +224,11 @@ public class ParkSpace : MonoBehaviour,IDropHandler {
                     return;
                 }
 
-                if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep() == 2)
+                if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep() == (int)GUIDE.MergeGuideStep.Step_2)
                 {
                     // A merge at guide step 2 completes that step and advances the guide to step
                     // 3.
-                    ControlsBase<UserBaseInfoControl>.Instance.setGuideStep(3);
+                    ControlsBase<UserBaseInfoControl>.Instance.setGuideStep((int)GUIDE.MergeGuideStep.Step_3);
                     // 显示引导
                     ViewBase<MergerGameView>.Instance.ShowGuide();
                 }
@@ -402,7 +402,7 @@ public class ParkSpace : MonoBehaviour,IDropHandler {
 
                 // Swapping is also blocked before guide step 6; the dragged plane was already
                 // restored to full opacity above.
-                if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep() < 6)
+                if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep() < (int)GUIDE.MergeGuideStep.Step_6)
                 {
                     ControlsBase<PopDialogControl>.Instance.popTipsView("请先完成新手引导");
 

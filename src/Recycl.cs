@@ -30,7 +30,7 @@ public class Recycl : MonoBehaviour, IDropHandler
 
         // Selling is blocked until guide step 6, and the pick is cleared so the car is not sold
         // later.
-        if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep() < 6)
+        if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep() < (int)GUIDE.MergeGuideStep.Step_6)
         {
             ControlsBase<PopDialogControl>.Instance.popTipsView("请先完成新手引导");
             ViewBase<MergerGameView>.Instance.m_PickCarId = 0;

@@ -62,7 +62,7 @@ public class ShrinkView : ViewBase<ShrinkView>
 	{
 		// The menu cannot open before guide step 6. Clearing m_PickCarId also drops any car the
 		// player was dragging.
-		if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep() < 6)
+		if (ControlsBase<UserBaseInfoControl>.Instance.getGuideStep() < (int)GUIDE.MergeGuideStep.Step_6)
 		{
 			ControlsBase<PopDialogControl>.Instance.popTipsView("请先完成新手引导");
 			ViewBase<MergerGameView>.Instance.m_PickCarId = 0;
