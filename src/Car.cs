@@ -109,9 +109,9 @@ public class Car : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandl
             itemCar.GetComponent<Image>().SetNativeSize();
             itemCar.transform.SetParent(ViewBase<MergerGameView>.Instance.transform, false);
 
-            Vector2 fVector;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(ViewBase<MergerGameView>.Instance.transform as RectTransform, Input.mousePosition, Camera.main, out fVector);
-            itemCar.transform.localPosition = fVector;
+            Vector2 pointerPos;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(ViewBase<MergerGameView>.Instance.transform as RectTransform, Input.mousePosition, Camera.main, out pointerPos);
+            itemCar.transform.localPosition = pointerPos;
 
             // Placed through the view's rectangle first, then reparented with world position kept
             // so it appears under the pointer.
