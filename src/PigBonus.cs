@@ -15,14 +15,14 @@ public class PigBonus : MonoBehaviour
     void Start()
     {
         m_AliveTime = Random.Range(11f, 17f);
-        GameObject Effect = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Cloud_Effect_01"));
-        Effect.transform.SetParent(transform.parent, false);
-        Effect.transform.localPosition = transform.localPosition;
+        GameObject cloudEffect = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Cloud_Effect_01"));
+        cloudEffect.transform.SetParent(transform.parent, false);
+        cloudEffect.transform.localPosition = transform.localPosition;
         // DOTween runs on scaled time by default, so an interval of 2 * timeScale lasts about two
         // real seconds at any game speed.
         DOTween.Sequence().AppendInterval(2 * Time.timeScale).AppendCallback(() =>
         {
-            Destroy(Effect);
+            Destroy(cloudEffect);
         });
         transform.Find("Bonus_Body_Effect_01").gameObject.SetActive(true);
     }
@@ -40,12 +40,12 @@ public class PigBonus : MonoBehaviour
         {
             // Reset so this branch does not run again every frame while the destroy is pending.
             m_DeltaTime = 0;
-            GameObject Effect = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Cloud_Effect_01"));
-            Effect.transform.SetParent(transform.parent, false);
-            Effect.transform.localPosition = transform.localPosition;
+            GameObject cloudEffect = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Cloud_Effect_01"));
+            cloudEffect.transform.SetParent(transform.parent, false);
+            cloudEffect.transform.localPosition = transform.localPosition;
             DOTween.Sequence().AppendInterval(2 * Time.timeScale).AppendCallback(() =>
             {
-                Destroy(Effect);
+                Destroy(cloudEffect);
                 Destroy(gameObject);
             });
             transform.Find("Bonus_Body_Effect_01").gameObject.SetActive(false);
@@ -71,18 +71,18 @@ public class PigBonus : MonoBehaviour
             }
         });
         // Gold is the unlocked level's first price divided by 200 to 209. A price of 10000 with
-        // num 200 gives 50. getUnlockCarLv is used as a 1-based index.
-        int num = Random.Range(200, 210);
+        // divisor 200 gives 50. getUnlockCarLv is used as a 1-based index.
+        int divisor = Random.Range(200, 210);
         double gold = 0;
-        gold = CarControl.Instance.m_FirstPrice[UserBaseInfoControl.Instance.getUnlockCarLv() - 1] / num;
+        gold = CarControl.Instance.m_FirstPrice[UserBaseInfoControl.Instance.getUnlockCarLv() - 1] / divisor;
         UserBaseInfoControl.Instance.addGold(gold);
         GameObject go = null;
         go = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Goal/AddGold"));
         go.transform.Find("num").GetComponent<Text>().text = MergerGameView.Instance.GoldConversion(gold);
         DOTween.Sequence().
             AppendCallback(() => {
-                int lenght = Random.Range(50, 100);
-                go.transform.DOBlendableLocalMoveBy(new Vector3(0, lenght), 1 * Time.timeScale);
+                int length = Random.Range(50, 100);
+                go.transform.DOBlendableLocalMoveBy(new Vector3(0, length), 1 * Time.timeScale);
                 DOTween.Sequence().AppendInterval(0.5f * Time.timeScale).AppendCallback(() =>
                 {
                     go.transform.Find("Text").GetComponent<Text>().DOFade(0.0f, 1 * Time.timeScale);
@@ -102,13 +102,13 @@ public class PigBonus : MonoBehaviour
             // Unity's overloaded null check makes the delayed callback above skip this already
             // destroyed effect.
             Destroy(effect);
-            GameObject Effect = null;
-            Effect = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Broken_Effect_01"));
-            Effect.transform.SetParent(transform.parent, false);
-            Effect.transform.localPosition = transform.localPosition;
+            GameObject brokenEffect = null;
+            brokenEffect = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Bonus_Broken_Effect_01"));
+            brokenEffect.transform.SetParent(transform.parent, false);
+            brokenEffect.transform.localPosition = transform.localPosition;
             DOTween.Sequence().AppendInterval(2 * Time.timeScale).AppendCallback(() =>
             {
-                Destroy(Effect);
+                Destroy(brokenEffect);
             });
             transform.Find("Bonus_Body_Effect_01").gameObject.SetActive(false);
             GetComponent<Image>().DOFade(0, 0f);
