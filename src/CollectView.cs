@@ -26,15 +26,15 @@ public class CollectView : ViewBase<CollectView>
     private void InitView()
     {
         //判断计算金币
-        long nowtime = TimeUtil.GetTimeStamp();
-        long _diffTime = nowtime - UserBaseInfoControl.Instance.getRealTimeStamp();
-        _diffTime = nowtime - UserBaseInfoControl.Instance.getRealTimeStamp();
+        long nowTime = TimeUtil.GetTimeStamp();
+        long diffTime = nowTime - UserBaseInfoControl.Instance.getRealTimeStamp();
+        diffTime = nowTime - UserBaseInfoControl.Instance.getRealTimeStamp();
         long sec = 0;
         if (!UserBaseInfoControl.Instance.m_UserInfo.Fighter)
         {
             // The stamp difference is divided by 10 and capped at 600, so a difference of 3000
             // gives 300 and 9000 gives 600. It stays 0 when Fighter is set.
-            sec = _diffTime / 10;
+            sec = diffTime / 10;
             if (sec > 600)
             {
                 sec = 600;
