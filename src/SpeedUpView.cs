@@ -19,7 +19,7 @@ public class SpeedUpView : ViewBase<SpeedUpView>
         {
             m_Time.text = TimeUtil.GetSecondStrings((long)MergerGameView.Instance.m_SpeedUpTime);
            // Fill is shown against a 30-minute full bar, so 900 seconds remaining gives half.
-           m_Fill.fillAmount = (float)MergerGameView.Instance.m_SpeedUpTime / (30f * 60f);
+           m_Fill.fillAmount = MergerGameView.Instance.m_SpeedUpTime / (30f * 60f);
         }
 	}
     public void ClickAd()
