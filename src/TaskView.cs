@@ -32,11 +32,11 @@ public class TaskView : ViewBase<TaskView>
         // named "Content" is destroyed; the layout object itself must keep that name or it is
         // destroyed too.
         RectTransform[] rects = m_Layout.GetComponentsInChildren<RectTransform>();
-        foreach (var v in rects)
+        foreach (var rect in rects)
         {
-            if (v.name != "Content")
+            if (rect.name != "Content")
             {
-                Destroy(v.gameObject);
+                Destroy(rect.gameObject);
             }
         }
         // DailyTask slot values: 0 means no task picked yet, 1 means already claimed, anything
@@ -50,11 +50,11 @@ public class TaskView : ViewBase<TaskView>
                 // upper bound, so index stays in 0..Count-1; an empty list would make
                 // taskList[index] throw.
                 List<TaskDefine> taskList = new List<TaskDefine>();
-                foreach (var v in ControlsBase<TaskControl>.Instance.m_dictTaskData)
+                foreach (var task in ControlsBase<TaskControl>.Instance.m_dictTaskData)
                 {
-                    if (v.Value.type == 2)
+                    if (task.Value.type == 2)
                     {
-                        taskList.Add(v.Value);
+                        taskList.Add(task.Value);
                     }
                 }
                 int index = UnityEngine.Random.Range(0, taskList.Count);
@@ -95,11 +95,11 @@ public class TaskView : ViewBase<TaskView>
             if(ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DailyTask[1] == 0)
             {
                 List<TaskDefine> taskList = new List<TaskDefine>();
-                foreach (var v in ControlsBase<TaskControl>.Instance.m_dictTaskData)
+                foreach (var task in ControlsBase<TaskControl>.Instance.m_dictTaskData)
                 {
-                    if (v.Value.type == 3)
+                    if (task.Value.type == 3)
                     {
-                        taskList.Add(v.Value);
+                        taskList.Add(task.Value);
                     }
                 }
                 int index = UnityEngine.Random.Range(0, taskList.Count);
@@ -132,11 +132,11 @@ public class TaskView : ViewBase<TaskView>
         }
         // Collection achievements are every type-1 entry, in dictionary enumeration order.
         List<TaskDefine> taskDailyList = new List<TaskDefine>();
-        foreach (var v in ControlsBase<TaskControl>.Instance.m_dictTaskData)
+        foreach (var task in ControlsBase<TaskControl>.Instance.m_dictTaskData)
         {
-            if (v.Value.type == 1)
+            if (task.Value.type == 1)
             {
-                taskDailyList.Add(v.Value);
+                taskDailyList.Add(task.Value);
             }
         }
         for (int i = 0; i < taskDailyList.Count; i++)
@@ -183,40 +183,40 @@ public class TaskView : ViewBase<TaskView>
     /// Pays out the task with the given ID and marks it done, then rebuilds both views so the
     /// claimed row disappears.
     /// </summary>
-    public void ClickGetReward(int ind)
+    public void ClickGetReward(int taskId)
     {
         AudioManager.PlayEffectAudio("lvup", false, false);
         MergerGameView.Instance.Vibration();
-        if (ControlsBase<TaskControl>.Instance.m_dictTaskData[ind].type == 1)
+        if (ControlsBase<TaskControl>.Instance.m_dictTaskData[taskId].type == 1)
         {
             // Type-1 tasks are stored by ID-1; types 2 and 3 set their fixed DailyTask slot to 1.
-            ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.TaskState[ind-1] = 1;
-            ControlsBase<UserBaseInfoControl>.Instance.addDiamond(ControlsBase<TaskControl>.Instance.m_dictTaskData[ind].reward);
-            GameObject obj = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
-            obj.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/zuanshi");
-            obj.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
-            obj.transform.Find("background").Find("num").GetComponent<Text>().text = "X" + ControlsBase<TaskControl>.Instance.m_dictTaskData[ind].reward;
+            ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.TaskState[taskId-1] = 1;
+            ControlsBase<UserBaseInfoControl>.Instance.addDiamond(ControlsBase<TaskControl>.Instance.m_dictTaskData[taskId].reward);
+            GameObject rewardDialog = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
+            rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/zuanshi");
+            rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
+            rewardDialog.transform.Find("background").Find("num").GetComponent<Text>().text = "X" + ControlsBase<TaskControl>.Instance.m_dictTaskData[taskId].reward;
         }
-        else if (ControlsBase<TaskControl>.Instance.m_dictTaskData[ind].type == 2)
+        else if (ControlsBase<TaskControl>.Instance.m_dictTaskData[taskId].type == 2)
         {
             ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DailyTask[0] = 1;
-            ControlsBase<UserBaseInfoControl>.Instance.addDiamond(ControlsBase<TaskControl>.Instance.m_dictTaskData[ind].reward);
-            GameObject obj = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
-            obj.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/zuanshi");
-            obj.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
-            obj.transform.Find("background").Find("num").GetComponent<Text>().text = "X" + ControlsBase<TaskControl>.Instance.m_dictTaskData[ind].reward;
+            ControlsBase<UserBaseInfoControl>.Instance.addDiamond(ControlsBase<TaskControl>.Instance.m_dictTaskData[taskId].reward);
+            GameObject rewardDialog = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
+            rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/zuanshi");
+            rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
+            rewardDialog.transform.Find("background").Find("num").GetComponent<Text>().text = "X" + ControlsBase<TaskControl>.Instance.m_dictTaskData[taskId].reward;
         }
-        else if (ControlsBase<TaskControl>.Instance.m_dictTaskData[ind].type == 3)
+        else if (ControlsBase<TaskControl>.Instance.m_dictTaskData[taskId].type == 3)
         {
             // The merge task pays gold; the popup text is set before the gold is added, from the
             // same reward value.
             ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DailyTask[1] = 1;
-            GameObject obj = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
-            obj.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/daduijinbi");
-            obj.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
-            obj.transform.Find("background").Find("reward").localScale = Vector3.one;
-            obj.transform.Find("background").Find("num").GetComponent<Text>().text = MergerGameView.Instance.GoldConversion(ControlsBase<TaskControl>.Instance.m_dictTaskData[ind].reward);
-            ControlsBase<UserBaseInfoControl>.Instance.addGold(ControlsBase<TaskControl>.Instance.m_dictTaskData[ind].reward);
+            GameObject rewardDialog = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
+            rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/daduijinbi");
+            rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
+            rewardDialog.transform.Find("background").Find("reward").localScale = Vector3.one;
+            rewardDialog.transform.Find("background").Find("num").GetComponent<Text>().text = MergerGameView.Instance.GoldConversion(ControlsBase<TaskControl>.Instance.m_dictTaskData[taskId].reward);
+            ControlsBase<UserBaseInfoControl>.Instance.addGold(ControlsBase<TaskControl>.Instance.m_dictTaskData[taskId].reward);
         }
         // The main view refreshes first so its currency display shows the new totals before this
         // list is rebuilt.
