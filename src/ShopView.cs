@@ -309,26 +309,26 @@ public class ShopView : ViewBase<ShopView>
 		}
 		for (int k = 0; k < 10; k++)
 		{
-			int index2 = k;
+			int index = k;
 			GameObject gameObject2 = UnityEngine.Object.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Shop/equip_item"));
 			gameObject2.transform.SetParent(m_Layout.transform, false);
-			gameObject2.transform.Find("name").GetComponent<Text>().text = "打折卡等级" + (index2 + 1);
+			gameObject2.transform.Find("name").GetComponent<Text>().text = "打折卡等级" + (index + 1);
 			gameObject2.transform.Find("equip").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/dazheka");
 			gameObject2.transform.Find("equip").GetComponent<Image>().SetNativeSize();
-			gameObject2.transform.Find("equip").Find("effect").GetComponent<Text>().text = ControlsBase<EquipControl>.Instance.m_dictEquipData[index2 + 1 + 10].effect * 100.0 + "%";
-			gameObject2.transform.Find("content").GetComponent<Text>().text = ControlsBase<EquipControl>.Instance.m_dictEquipData[index2 + 1 + 10].content;
-			if (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv >= index2 + 1)
+			gameObject2.transform.Find("equip").Find("effect").GetComponent<Text>().text = ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1 + 10].effect * 100.0 + "%";
+			gameObject2.transform.Find("content").GetComponent<Text>().text = ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1 + 10].content;
+			if (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv >= index + 1)
 			{
 				gameObject2.transform.Find("disBtn").gameObject.SetActive(false);
 				gameObject2.transform.Find("buy").gameObject.SetActive(false);
 			}
-			else if (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv + 1 == index2 + 1)
+			else if (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv + 1 == index + 1)
 			{
 				gameObject2.transform.Find("disBtn").gameObject.SetActive(false);
-				gameObject2.transform.Find("buy").Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(ControlsBase<EquipControl>.Instance.m_dictEquipData[index2 + 1 + 10].goldNum * 10000.0);
+				gameObject2.transform.Find("buy").Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1 + 10].goldNum * 10000.0);
 				gameObject2.transform.Find("buy").GetComponent<Button>().onClick.AddListener(delegate
 				{
-					ClickLvUp(ControlsBase<EquipControl>.Instance.m_dictEquipData[index2 + 1 + 10].ID);
+					ClickLvUp(ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1 + 10].ID);
 				});
 				gameObject2.transform.SetAsFirstSibling();
 			}
@@ -435,29 +435,29 @@ public class ShopView : ViewBase<ShopView>
 			if (ind <= 10)
 			{
 				ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.TrackLv = ControlsBase<EquipControl>.Instance.m_dictEquipData[ind].lv;
-				GameObject gameObject = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
-				gameObject.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/jiasuk");
-				gameObject.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
-				gameObject.transform.Find("background").Find("reward").Find("Text")
+				GameObject rewardDialog = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
+				rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/jiasuk");
+				rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
+				rewardDialog.transform.Find("background").Find("reward").Find("Text")
 					.gameObject.SetActive(true);
-				gameObject.transform.Find("background").Find("reward").Find("Text")
+				rewardDialog.transform.Find("background").Find("reward").Find("Text")
 					.GetComponent<Text>()
 					.text = ControlsBase<EquipControl>.Instance.m_dictEquipData[ind].effect * 100.0 + "%";
-				gameObject.transform.Find("background").Find("num").GetComponent<Text>()
+				rewardDialog.transform.Find("background").Find("num").GetComponent<Text>()
 					.text = ControlsBase<EquipControl>.Instance.m_dictEquipData[ind].content;
 			}
 			else
 			{
 				ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv = ControlsBase<EquipControl>.Instance.m_dictEquipData[ind].lv;
-				GameObject gameObject2 = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
-				gameObject2.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/dazheka");
-				gameObject2.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
-				gameObject2.transform.Find("background").Find("reward").Find("Text")
+				GameObject rewardDialog = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
+				rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/dazheka");
+				rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
+				rewardDialog.transform.Find("background").Find("reward").Find("Text")
 					.gameObject.SetActive(true);
-				gameObject2.transform.Find("background").Find("reward").Find("Text")
+				rewardDialog.transform.Find("background").Find("reward").Find("Text")
 					.GetComponent<Text>()
 					.text = ControlsBase<EquipControl>.Instance.m_dictEquipData[ind].effect * 100.0 + "%";
-				gameObject2.transform.Find("background").Find("num").GetComponent<Text>()
+				rewardDialog.transform.Find("background").Find("num").GetComponent<Text>()
 					.text = ControlsBase<EquipControl>.Instance.m_dictEquipData[ind].content;
 			}
 			ViewBase<MergerGameView>.Instance.RefreshView();
