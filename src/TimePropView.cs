@@ -36,11 +36,11 @@ public class TimePropView : ViewBase<TimePropView>
             // Gold is worked out from m_SecGold at click time, so it can differ from the label set
             // in Start.
             ControlsBase<UserBaseInfoControl>.Instance.addGold((MergerGameView.Instance.m_SecGold * 4d) * 60d * 60d);
-            GameObject obj = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
-            obj.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/shijian");
-            obj.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
-            obj.transform.Find("background").Find("reward").localScale = Vector3.one;
-            obj.transform.Find("background").Find("num").GetComponent<Text>().text = MergerGameView.Instance.GoldConversion((MergerGameView.Instance.m_SecGold * 4d) * 60d * 60d);
+            GameObject rewardDialog = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
+            rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/shijian");
+            rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
+            rewardDialog.transform.Find("background").Find("reward").localScale = Vector3.one;
+            rewardDialog.transform.Find("background").Find("num").GetComponent<Text>().text = MergerGameView.Instance.GoldConversion((MergerGameView.Instance.m_SecGold * 4d) * 60d * 60d);
             MergerGameView.Instance.RefreshView();
             AudioManager.PlayEffectAudio("lvup", false, false);
             MergerGameView.Instance.Vibration();
@@ -54,11 +54,11 @@ public class TimePropView : ViewBase<TimePropView>
         if (ControlsBase<UserBaseInfoControl>.Instance.addDiamond(-255))
         {
             ControlsBase<UserBaseInfoControl>.Instance.addGold((MergerGameView.Instance.m_SecGold * 24d) * 60d * 60d);
-            GameObject obj = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
-            obj.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/shijian");
-            obj.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
-            obj.transform.Find("background").Find("reward").localScale = Vector3.one;
-            obj.transform.Find("background").Find("num").GetComponent<Text>().text = MergerGameView.Instance.GoldConversion((MergerGameView.Instance.m_SecGold * 24d) * 60d * 60d);
+            GameObject rewardDialog = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
+            rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/shijian");
+            rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
+            rewardDialog.transform.Find("background").Find("reward").localScale = Vector3.one;
+            rewardDialog.transform.Find("background").Find("num").GetComponent<Text>().text = MergerGameView.Instance.GoldConversion((MergerGameView.Instance.m_SecGold * 24d) * 60d * 60d);
             MergerGameView.Instance.RefreshView();
             AudioManager.PlayEffectAudio("lvup", false, false);
             MergerGameView.Instance.Vibration();
@@ -72,11 +72,11 @@ public class TimePropView : ViewBase<TimePropView>
         if (ControlsBase<UserBaseInfoControl>.Instance.addDiamond(-400))
         {
             ControlsBase<UserBaseInfoControl>.Instance.addGold((MergerGameView.Instance.m_SecGold * 48d) * 60d * 60d);
-            GameObject obj = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
-            obj.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/shijian");
-            obj.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
-            obj.transform.Find("background").Find("reward").localScale = Vector3.one;
-            obj.transform.Find("background").Find("num").GetComponent<Text>().text = MergerGameView.Instance.GoldConversion((MergerGameView.Instance.m_SecGold * 48d) * 60d * 60d);
+            GameObject rewardDialog = ControlsBase<PopDialogControl>.Instance.popSecPageDialog("Prefab/New/ShowReward");
+            rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/shijian");
+            rewardDialog.transform.Find("background").Find("reward").GetComponent<Image>().SetNativeSize();
+            rewardDialog.transform.Find("background").Find("reward").localScale = Vector3.one;
+            rewardDialog.transform.Find("background").Find("num").GetComponent<Text>().text = MergerGameView.Instance.GoldConversion((MergerGameView.Instance.m_SecGold * 48d) * 60d * 60d);
             MergerGameView.Instance.RefreshView();
             AudioManager.PlayEffectAudio("lvup", false, false);
             MergerGameView.Instance.Vibration();
