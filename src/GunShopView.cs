@@ -41,8 +41,8 @@ public class GunShopView : ViewBase<GunShopView> {
       
          // GetComponentsInChildren also returns the layout's own transform. The name check keeps
          // that root, assuming it is called "Content", and clears only the old items.
-         Transform[] temTransofrms = m_Layout.GetComponentsInChildren<Transform>();
-        foreach(Transform item in temTransofrms)
+         Transform[] temTransforms = m_Layout.GetComponentsInChildren<Transform>();
+        foreach(Transform item in temTransforms)
         {
             if(item.name != "Content")
             {
