@@ -39,13 +39,13 @@ public class ThemeView : ViewBase<ThemeView>
 		}
 
 		Transform [] allChild = m_Layout.GetComponentsInChildren<Transform>() ;
-		foreach(var v in allChild )  //清空父物体下面所有孩子
+		foreach(var child in allChild )  //清空父物体下面所有孩子
 		{
 			// The result includes m_Layout's own transform, so the layout object survives only
 			// because it is named "Content".
-			if(v.name != "Content")
+			if(child.name != "Content")
 			{
-				GameObject.Destroy(v.gameObject);
+				GameObject.Destroy(child.gameObject);
 			}
 		}
 
@@ -54,14 +54,14 @@ public class ThemeView : ViewBase<ThemeView>
 			// The index is copied so that each listener captures its own value instead of the
 			// shared loop variable i.
 			int index = i;
-			GameObject ShelterGrid = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Public/layout_item")) ;
-			ShelterGrid.transform.SetParent(m_Layout.transform,false) ;
+			GameObject temTheme = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Public/layout_item")) ;
+			temTheme.transform.SetParent(m_Layout.transform,false) ;
 			// The suffix is "0" plus i+1, so theme 1 loads "Theme_Unlock_01" and theme 10 loads
 			// "Theme_Unlock_010".
-			ShelterGrid.transform.Find("icon").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/Fighter/UI/Main_Screen/Theme_Unlock/Theme_Unlock_0"+(i+1));
-			ShelterGrid.transform.Find("icon").GetComponent<Image>().SetNativeSize();
-			ShelterGrid.GetComponent<Button>().onClick.AddListener(()=>ClickItem(index));
-			m_ThemeList.Add(ShelterGrid);
+			temTheme.transform.Find("icon").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/Fighter/UI/Main_Screen/Theme_Unlock/Theme_Unlock_0"+(i+1));
+			temTheme.transform.Find("icon").GetComponent<Image>().SetNativeSize();
+			temTheme.GetComponent<Button>().onClick.AddListener(()=>ClickItem(index));
+			m_ThemeList.Add(temTheme);
 		}
 		m_ChildIndex = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.SelectThemeId ;
 		// x = 282.5 - 230 * index, so index 2 gives -177.5. Items are 230 units apart, and the
@@ -160,9 +160,9 @@ public class ThemeView : ViewBase<ThemeView>
 		// display.
 		if(ControlsBase<UserBaseInfoControl>.Instance.addGold((int)(-50 * Mathf.Pow(2,(m_ThemeUnlockNum-1))))) //资源扣除成功(true)   资源不足(false)
 		{
-			int[] OldUnlockArray = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.ThemeUnlockInfo ;
-			OldUnlockArray[m_ChildIndex] = 1 ;
-			ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.ThemeUnlockInfo = OldUnlockArray ;
+			int[] temUnlockInfo = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.ThemeUnlockInfo ;
+			temUnlockInfo[m_ChildIndex] = 1 ;
+			ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.ThemeUnlockInfo = temUnlockInfo ;
 			// RefreshView recounts the unlocks first, so the next displayed price has already
 			// doubled before saving.
 			RefreshView();
