@@ -47,9 +47,8 @@ namespace Engine
             }
             else
             {
-                // Default path clones the prefab at the given position and rotation; the cast
-                // matches the generic Object overload's return type.
-                return (GameObject) UnityEngine.GameObject.Instantiate(prefab, pos, rot);    
+                // Default path clones the prefab at the given position and rotation.
+                return UnityEngine.GameObject.Instantiate(prefab, pos, rot);    
             }
             
         }
