@@ -128,7 +128,7 @@ public class Ball : MonoBehaviour
 
         AudioManager.PlayEffectAudio("hit");
 
-        int lv = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[1];
+        int lv = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.Firepower];
     
         // Gold per hit grows with the attribute level: with lv 25, addGold is 1 + 250/100 = 3 and
         // iRand is 250 % 100 = 50, so roughly half of hits add one more.
@@ -141,7 +141,7 @@ public class Ball : MonoBehaviour
 
         // Damage is applied before the boom check, so hits landing on an already exploding ball
         // still lower the number and text but score nothing.
-        m_Num -= ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[1];
+        m_Num -= ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.Firepower];
         m_TxtNum.text = ViewBase<FighterGameView>.Instance.UnitConversion(m_Num);
         // m_IsBoom stops a second hit in the same frame from exploding, scoring or splitting the
         // ball twice.

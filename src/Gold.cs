@@ -53,7 +53,7 @@ public class Gold : MonoBehaviour {
 
         // Attribute level at index 2 adds ten percent of a coin per level. Level 13 gives 130: one
         // whole coin plus a 30 percent chance of another.
-        int temAttrLv = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[2];
+        int temAttrLv = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.Gold];
         m_Gold = m_Gold + temAttrLv*10/100;
 
         // The leftover percent is the chance of the extra coin. Random.Range(0, 100) gives 0..99,
