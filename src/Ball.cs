@@ -128,13 +128,13 @@ public class Ball : MonoBehaviour
 
         AudioManager.PlayEffectAudio("hit");
 
-        int lv = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.Firepower];
+        int firepowerLv = ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.AttributeLvInfo[(int)DEFINE.AttributeType.Firepower];
     
-        // Gold per hit grows with the attribute level: with lv 25, addGold is 1 + 250/100 = 3 and
-        // iRand is 250 % 100 = 50, so roughly half of hits add one more.
-        int addGold = 1 + (lv * 10 /100);
-        int iRand = lv * 10 % 100;
-        if(Random.Range(0,100) <= iRand)
+        // Gold per hit grows with the attribute level: with firepowerLv 25, addGold is 1 + 250/100 = 3
+        // and extraGoldChance is 250 % 100 = 50, so roughly half of hits add one more.
+        int addGold = 1 + (firepowerLv * 10 /100);
+        int extraGoldChance = firepowerLv * 10 % 100;
+        if(Random.Range(0,100) <= extraGoldChance)
         {
             addGold++;
         }
@@ -170,8 +170,8 @@ public class Ball : MonoBehaviour
             }
 
             //创建特效
-            int iEffectRand = Random.Range(1, 5);
-            effect = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Blast_Theme_03/Blast_Theme_03_0" + iEffectRand));
+            int effectVariant = Random.Range(1, 5);
+            effect = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Effect/Blast_Theme_03/Blast_Theme_03_0" + effectVariant));
             effect.transform.SetParent(transform.parent, false);
             effect.transform.localPosition = transform.localPosition;
 
@@ -339,9 +339,9 @@ public class Ball : MonoBehaviour
         prop.GetComponent<Rigidbody2D>().velocity = new Vector2(Random.Range(-0.15f, 0.15f), Random.Range(-0.15f, 0.15f));
 
         // Range(1,4) gives a prop type of 1, 2 or 3, which also picks the sprite.
-        int rand = Random.Range(1, 4);
-        prop.GetComponent<PropItemView>().m_TypeId = rand;
-        prop.GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/zt_0" + rand);
+        int typeId = Random.Range(1, 4);
+        prop.GetComponent<PropItemView>().m_TypeId = typeId;
+        prop.GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/zt_0" + typeId);
     }
 
     /// <summary>
