@@ -101,27 +101,27 @@ public class AntialiasingEffect : MonoBehaviour {
 		return isSupported;	
 	}
 	
-	protected Material CreateMaterial (Shader s, Material m2Create) {
-		if (!s) { 
+	protected Material CreateMaterial (Shader shader, Material material) {
+		if (!shader) { 
 			Debug.Log("Missing shader in " + ToString());
 			return null;
 		}
 		
 		// Reuse only a material built from this exact shader, so a swapped shader gets a fresh
 		// material.
-		if (m2Create && (m2Create.shader == s) && (s.isSupported))
-			return m2Create;
+		if (material && (material.shader == shader) && (shader.isSupported))
+			return material;
 		
-		if (!s.isSupported) {
+		if (!shader.isSupported) {
 			return null;
 		}
 		else {
-			m2Create = new Material(s);	
+			material = new Material(shader);	
 			// Tracked so OnDestroy frees it. DontSave keeps the editor from saving it into the
 			// scene.
-			createdMaterials.Add(m2Create);
-			m2Create.hideFlags = HideFlags.DontSave;	
-			return m2Create;
+			createdMaterials.Add(material);
+			material.hideFlags = HideFlags.DontSave;	
+			return material;
 		}
 	}
 	
