@@ -100,24 +100,24 @@ public class Gold : MonoBehaviour {
     {
         if (collision.transform.tag == "Gun")
         {
-            GameObject go = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Gold/txtGold"));
-            go.transform.SetParent(transform.parent, false);
-            go.transform.localPosition = this.transform.localPosition;
+            GameObject goldText = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Gold/txtGold"));
+            goldText.transform.SetParent(transform.parent, false);
+            goldText.transform.localPosition = this.transform.localPosition;
            
-            go.GetComponent<Text>().text = m_Gold + "￥";
+            goldText.GetComponent<Text>().text = m_Gold + "￥";
             // The colour and rotation tweens loop forever on the floating text. They end only
             // because the text object is destroyed after its 1.5 s rise.
             DOTween.Sequence().AppendCallback(() =>
               {
-                  DOTween.Sequence().Append(go.GetComponent<Text>().DOColor(Color.white, 0.25f)).Append(go.GetComponent<Text>().DOColor(new Color(1, 0.3529412f, 0), 0.25f)).SetLoops(-1);
+                  DOTween.Sequence().Append(goldText.GetComponent<Text>().DOColor(Color.white, 0.25f)).Append(goldText.GetComponent<Text>().DOColor(new Color(1, 0.3529412f, 0), 0.25f)).SetLoops(-1);
               }).AppendCallback(() =>
               {
-                  DOTween.Sequence().Append(go.transform.DORotate(new Vector3(0, 0, 15), 0.5f)).Append(go.transform.DORotate(new Vector3(0, 0, -15), 0.5f)).SetLoops(-1);
+                  DOTween.Sequence().Append(goldText.transform.DORotate(new Vector3(0, 0, 15), 0.5f)).Append(goldText.transform.DORotate(new Vector3(0, 0, -15), 0.5f)).SetLoops(-1);
               }).AppendCallback(() =>
               {
-                  DOTween.Sequence().Append(go.transform.DOBlendableLocalMoveBy(new Vector3(0, Random.Range(200, 250), 0), 1.5f)).AppendCallback(() =>
+                  DOTween.Sequence().Append(goldText.transform.DOBlendableLocalMoveBy(new Vector3(0, Random.Range(200, 250), 0), 1.5f)).AppendCallback(() =>
                   {
-                      GameObject.Destroy(go);
+                      GameObject.Destroy(goldText);
                   });
               });
             this.GetComponent<Collider2D>().enabled = false;
