@@ -99,8 +99,8 @@ public class Ball : MonoBehaviour
     {
         // A pooled ball comes back with the spin of its last life, which is ended first.
         m_RotateTween.Kill();
-        int rand = Random.Range(0, 2);
-        if (rand == 0)
+        int spinDirection = Random.Range(0, 2);
+        if (spinDirection == 0)
         {
             // Incremental loops of 180 degrees over 5 seconds give an endless linear spin; the
             // tween is kept so game over can pause and resume it.
