@@ -65,37 +65,37 @@ public class ShopView : ViewBase<ShopView>
 			// Copied into a loop-local so each button listener captures its own row index instead
 			// of the shared loop variable.
 			int index = j;
-			GameObject gameObject = UnityEngine.Object.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Shop/shop_item"));
-			gameObject.transform.SetParent(m_Layout.transform, false);
-			gameObject.transform.Find("number").GetComponent<Text>().text = (index + 1).ToString();
-			gameObject.transform.Find("car").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/Plane_Parking/plane_" + string.Format("{0:D2}", index + 1));
-			gameObject.transform.Find("car").GetComponent<Image>().SetNativeSize();
+			GameObject shopItem = UnityEngine.Object.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Shop/shop_item"));
+			shopItem.transform.SetParent(m_Layout.transform, false);
+			shopItem.transform.Find("number").GetComponent<Text>().text = (index + 1).ToString();
+			shopItem.transform.Find("car").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/Plane_Parking/plane_" + string.Format("{0:D2}", index + 1));
+			shopItem.transform.Find("car").GetComponent<Image>().SetNativeSize();
 			// Rows above the highest unlocked level are shown as a black silhouette with no
 			// discount badge.
 			if (index + 1 > ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv())
 			{
-				gameObject.transform.Find("car").GetComponent<Image>().color = Color.black;
-				gameObject.transform.Find("discount").gameObject.SetActive(false);
+				shopItem.transform.Find("car").GetComponent<Image>().color = Color.black;
+				shopItem.transform.Find("discount").gameObject.SetActive(false);
 			}
 			// This runs after the lock check, so a nonzero discount makes the badge text visible
 			// but does not re-enable a badge a locked row already hid.
 			if (discountRate != 0.0)
 			{
-				gameObject.transform.Find("discount").Find("rate").GetComponent<Text>().text = discountRate * 100.0 + "%";
+				shopItem.transform.Find("discount").Find("rate").GetComponent<Text>().text = discountRate * 100.0 + "%";
 			}
 			else
 			{
-				gameObject.transform.Find("discount").gameObject.SetActive(false);
+				shopItem.transform.Find("discount").gameObject.SetActive(false);
 			}
 			// The ad-rewarded free button is offered only on the row six levels below the unlock
 			// level, and only while some park space has m_CarId 0.
 			if (index + 1 != ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 6)
 			{
-				gameObject.transform.Find("freeBtn").gameObject.SetActive(false);
+				shopItem.transform.Find("freeBtn").gameObject.SetActive(false);
 			}
 			else
 			{
-				gameObject.transform.Find("freeBtn").gameObject.SetActive(true);
+				shopItem.transform.Find("freeBtn").gameObject.SetActive(true);
 				bool hasEmptySpace = false;
 				foreach (KeyValuePair<int, ParkSpace> item in ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj)
 				{
@@ -107,14 +107,14 @@ public class ShopView : ViewBase<ShopView>
 				}
 				if (!hasEmptySpace)
 				{
-					gameObject.transform.Find("freeBtn").gameObject.SetActive(false);
+					shopItem.transform.Find("freeBtn").gameObject.SetActive(false);
 				}
 			}
 			// Both branches leave discountBtn hidden, so the empty-space scan below has no visible
 			// effect.
 			if (index + 1 == ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 4)
 			{
-				gameObject.transform.Find("discountBtn").gameObject.SetActive(false);
+				shopItem.transform.Find("discountBtn").gameObject.SetActive(false);
 				bool hasEmptySpace = false;
 				foreach (KeyValuePair<int, ParkSpace> item in ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj)
 				{
@@ -126,12 +126,12 @@ public class ShopView : ViewBase<ShopView>
 				}
 				if (!hasEmptySpace)
 				{
-					gameObject.transform.Find("discountBtn").gameObject.SetActive(false);
+					shopItem.transform.Find("discountBtn").gameObject.SetActive(false);
 				}
 			}
 			else
 			{
-				gameObject.transform.Find("discountBtn").gameObject.SetActive(false);
+				shopItem.transform.Find("discountBtn").gameObject.SetActive(false);
 			}
 			// Rows within four levels of the unlock level get a preview of the car four levels up.
 			// The sprite index is capped at plane_40, and rows from index 36 up show "?" because
@@ -140,55 +140,55 @@ public class ShopView : ViewBase<ShopView>
 			{
 				if (index + 1 + 4 >= 40)
 				{
-					gameObject.transform.Find("unlockCar").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/Plane_Parking/plane_40");
-					gameObject.transform.Find("unlockCar").GetComponent<Image>().SetNativeSize();
+					shopItem.transform.Find("unlockCar").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/Plane_Parking/plane_40");
+					shopItem.transform.Find("unlockCar").GetComponent<Image>().SetNativeSize();
 				}
 				else
 				{
-					gameObject.transform.Find("unlockCar").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/Plane_Parking/plane_" + string.Format("{0:D2}", index + 1 + 4));
-					gameObject.transform.Find("unlockCar").GetComponent<Image>().SetNativeSize();
+					shopItem.transform.Find("unlockCar").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/Plane_Parking/plane_" + string.Format("{0:D2}", index + 1 + 4));
+					shopItem.transform.Find("unlockCar").GetComponent<Image>().SetNativeSize();
 				}
-				gameObject.transform.Find("unlockCar").gameObject.SetActive(false);
+				shopItem.transform.Find("unlockCar").gameObject.SetActive(false);
 				if (index >= 36)
 				{
-					gameObject.transform.Find("unlockLv").GetComponent<Text>().text = "?";
+					shopItem.transform.Find("unlockLv").GetComponent<Text>().text = "?";
 				}
 				else
 				{
-					gameObject.transform.Find("unlockLv").GetComponent<Text>().text = (index + 1 + 4).ToString();
+					shopItem.transform.Find("unlockLv").GetComponent<Text>().text = (index + 1 + 4).ToString();
 				}
-				gameObject.transform.Find("unlockLv").gameObject.SetActive(false);
-				gameObject.transform.Find("lock").gameObject.SetActive(false);
+				shopItem.transform.Find("unlockLv").gameObject.SetActive(false);
+				shopItem.transform.Find("lock").gameObject.SetActive(false);
 				// Rows up to two below the unlock level, inside the four-level band, switch the
 				// price icon to the zuanshi sprite. The zero-duration move shifts that icon 10
 				// units left at once.
 				if (index + 1 <= ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 2)
 				{
-					gameObject.transform.Find("disBtn").gameObject.SetActive(false);
-					gameObject.transform.Find("lock").gameObject.SetActive(false);
-					gameObject.transform.Find("unlockCar").gameObject.SetActive(false);
-					gameObject.transform.Find("unlockLv").gameObject.SetActive(false);
-					gameObject.transform.Find("num").Find("gold").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/zy/zuanshi");
-					gameObject.transform.Find("num").Find("gold").GetComponent<Image>().SetNativeSize();
-					gameObject.transform.Find("num").Find("gold").DOBlendableLocalMoveBy(new Vector3(-10f, 0f), 0f);
+					shopItem.transform.Find("disBtn").gameObject.SetActive(false);
+					shopItem.transform.Find("lock").gameObject.SetActive(false);
+					shopItem.transform.Find("unlockCar").gameObject.SetActive(false);
+					shopItem.transform.Find("unlockLv").gameObject.SetActive(false);
+					shopItem.transform.Find("num").Find("gold").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/zy/zuanshi");
+					shopItem.transform.Find("num").Find("gold").GetComponent<Image>().SetNativeSize();
+					shopItem.transform.Find("num").Find("gold").DOBlendableLocalMoveBy(new Vector3(-10f, 0f), 0f);
 				}
 			}
 			else
 			{
-				gameObject.transform.Find("disBtn").gameObject.SetActive(false);
-				gameObject.transform.Find("lock").gameObject.SetActive(false);
-				gameObject.transform.Find("unlockCar").gameObject.SetActive(false);
-				gameObject.transform.Find("unlockLv").gameObject.SetActive(false);
+				shopItem.transform.Find("disBtn").gameObject.SetActive(false);
+				shopItem.transform.Find("lock").gameObject.SetActive(false);
+				shopItem.transform.Find("unlockCar").gameObject.SetActive(false);
+				shopItem.transform.Find("unlockLv").gameObject.SetActive(false);
 			}
-			gameObject.transform.Find("buy").GetComponent<Button>().onClick.AddListener(delegate
+			shopItem.transform.Find("buy").GetComponent<Button>().onClick.AddListener(delegate
 			{
 				ClickBuyCar(index);
 			});
-			gameObject.transform.Find("freeBtn").GetComponent<Button>().onClick.AddListener(delegate
+			shopItem.transform.Find("freeBtn").GetComponent<Button>().onClick.AddListener(delegate
 			{
 				ClickFreeCar(index);
 			});
-			gameObject.transform.Find("discountBtn").GetComponent<Button>().onClick.AddListener(delegate
+			shopItem.transform.Find("discountBtn").GetComponent<Button>().onClick.AddListener(delegate
 			{
 				ClickDiscountCar(index);
 			});
@@ -209,11 +209,11 @@ public class ShopView : ViewBase<ShopView>
 				// RefreshView.
 				if (index + 2 >= ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 2)
 				{
-					gameObject.transform.Find("num").GetComponent<Text>().text = (index + 1).ToString();
+					shopItem.transform.Find("num").GetComponent<Text>().text = (index + 1).ToString();
 				}
 				else
 				{
-					gameObject.transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(price);
+					shopItem.transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(price);
 				}
 			}
 			else if (buyCarCount[index] == 1)
@@ -228,11 +228,11 @@ public class ShopView : ViewBase<ShopView>
 				}
 				if (index + 2 >= ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 2)
 				{
-					gameObject.transform.Find("num").GetComponent<Text>().text = (index + 1).ToString();
+					shopItem.transform.Find("num").GetComponent<Text>().text = (index + 1).ToString();
 				}
 				else
 				{
-					gameObject.transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(price);
+					shopItem.transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(price);
 				}
 			}
 			else
@@ -250,14 +250,14 @@ public class ShopView : ViewBase<ShopView>
 				}
 				if (index + 2 >= ControlsBase<UserBaseInfoControl>.Instance.getUnlockCarLv() - 2)
 				{
-					gameObject.transform.Find("num").GetComponent<Text>().text = (index + 1).ToString();
+					shopItem.transform.Find("num").GetComponent<Text>().text = (index + 1).ToString();
 				}
 				else
 				{
-					gameObject.transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(price);
+					shopItem.transform.Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(price);
 				}
 			}
-			m_ShopItem.Add(gameObject);
+			m_ShopItem.Add(shopItem);
 		}
 		// Scrolls the list back to the top after every rebuild.
 		m_Layout.transform.localPosition = new Vector3(m_Layout.transform.localPosition.x, 0f);
@@ -280,57 +280,57 @@ public class ShopView : ViewBase<ShopView>
 		for (int j = 0; j < 10; j++)
 		{
 			int index = j;
-			GameObject gameObject = UnityEngine.Object.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Shop/equip_item"));
-			gameObject.transform.SetParent(m_Layout.transform, false);
-			gameObject.transform.Find("name").GetComponent<Text>().text = "增益卡等级" + (index + 1);
-			gameObject.transform.Find("equip").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/jiasuk");
-			gameObject.transform.Find("equip").GetComponent<Image>().SetNativeSize();
-			gameObject.transform.Find("equip").Find("effect").GetComponent<Text>().text = ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1].effect * 100.0 + "%";
-			gameObject.transform.Find("content").GetComponent<Text>().text = ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1].content;
+			GameObject equipItem = UnityEngine.Object.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Shop/equip_item"));
+			equipItem.transform.SetParent(m_Layout.transform, false);
+			equipItem.transform.Find("name").GetComponent<Text>().text = "增益卡等级" + (index + 1);
+			equipItem.transform.Find("equip").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/jiasuk");
+			equipItem.transform.Find("equip").GetComponent<Image>().SetNativeSize();
+			equipItem.transform.Find("equip").Find("effect").GetComponent<Text>().text = ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1].effect * 100.0 + "%";
+			equipItem.transform.Find("content").GetComponent<Text>().text = ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1].content;
 			// Owned levels hide both buttons. Only the next level gets a buy listener and moves to
 			// the top. Levels further ahead keep their prefab defaults and have no listener.
 			if (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.TrackLv >= index + 1)
 			{
-				gameObject.transform.Find("disBtn").gameObject.SetActive(false);
-				gameObject.transform.Find("buy").gameObject.SetActive(false);
+				equipItem.transform.Find("disBtn").gameObject.SetActive(false);
+				equipItem.transform.Find("buy").gameObject.SetActive(false);
 			}
 			else if (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.TrackLv + 1 == index + 1)
 			{
-				gameObject.transform.Find("disBtn").gameObject.SetActive(false);
+				equipItem.transform.Find("disBtn").gameObject.SetActive(false);
 				// goldNum is stored in units of ten thousand, e.g. 3.5 gives 35000 gold. ClickLvUp
 				// charges the same amount.
-				gameObject.transform.Find("buy").Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1].goldNum * 10000.0);
-				gameObject.transform.Find("buy").GetComponent<Button>().onClick.AddListener(delegate
+				equipItem.transform.Find("buy").Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1].goldNum * 10000.0);
+				equipItem.transform.Find("buy").GetComponent<Button>().onClick.AddListener(delegate
 				{
 					ClickLvUp(ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1].ID);
 				});
-				gameObject.transform.SetAsFirstSibling();
+				equipItem.transform.SetAsFirstSibling();
 			}
 		}
 		for (int k = 0; k < 10; k++)
 		{
 			int index = k;
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Shop/equip_item"));
-			gameObject2.transform.SetParent(m_Layout.transform, false);
-			gameObject2.transform.Find("name").GetComponent<Text>().text = "打折卡等级" + (index + 1);
-			gameObject2.transform.Find("equip").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/dazheka");
-			gameObject2.transform.Find("equip").GetComponent<Image>().SetNativeSize();
-			gameObject2.transform.Find("equip").Find("effect").GetComponent<Text>().text = ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1 + 10].effect * 100.0 + "%";
-			gameObject2.transform.Find("content").GetComponent<Text>().text = ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1 + 10].content;
+			GameObject equipItem = UnityEngine.Object.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Shop/equip_item"));
+			equipItem.transform.SetParent(m_Layout.transform, false);
+			equipItem.transform.Find("name").GetComponent<Text>().text = "打折卡等级" + (index + 1);
+			equipItem.transform.Find("equip").GetComponent<Image>().sprite = ResourcesLoad.Load<Sprite>("Texture/UI/dazheka");
+			equipItem.transform.Find("equip").GetComponent<Image>().SetNativeSize();
+			equipItem.transform.Find("equip").Find("effect").GetComponent<Text>().text = ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1 + 10].effect * 100.0 + "%";
+			equipItem.transform.Find("content").GetComponent<Text>().text = ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1 + 10].content;
 			if (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv >= index + 1)
 			{
-				gameObject2.transform.Find("disBtn").gameObject.SetActive(false);
-				gameObject2.transform.Find("buy").gameObject.SetActive(false);
+				equipItem.transform.Find("disBtn").gameObject.SetActive(false);
+				equipItem.transform.Find("buy").gameObject.SetActive(false);
 			}
 			else if (ControlsBase<UserBaseInfoControl>.Instance.m_UserInfo.DiscountLv + 1 == index + 1)
 			{
-				gameObject2.transform.Find("disBtn").gameObject.SetActive(false);
-				gameObject2.transform.Find("buy").Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1 + 10].goldNum * 10000.0);
-				gameObject2.transform.Find("buy").GetComponent<Button>().onClick.AddListener(delegate
+				equipItem.transform.Find("disBtn").gameObject.SetActive(false);
+				equipItem.transform.Find("buy").Find("num").GetComponent<Text>().text = ViewBase<MergerGameView>.Instance.GoldConversion(ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1 + 10].goldNum * 10000.0);
+				equipItem.transform.Find("buy").GetComponent<Button>().onClick.AddListener(delegate
 				{
 					ClickLvUp(ControlsBase<EquipControl>.Instance.m_dictEquipData[index + 1 + 10].ID);
 				});
-				gameObject2.transform.SetAsFirstSibling();
+				equipItem.transform.SetAsFirstSibling();
 			}
 		}
 		m_Layout.transform.localPosition = new Vector3(m_Layout.transform.localPosition.x, 0f);
