@@ -195,15 +195,6 @@ public class MergerGameView : ViewBase<MergerGameView>
             }
         }
 
-        int playerLv = ControlsBase<UserBaseInfoControl>.Instance.getLv();
-        playerLv = ControlsBase<UserBaseInfoControl>.Instance.getLv();
-        if (playerLv >= 10)
-        {
-            playerLv = 10;
-        }
-
-        int loadedCount = 0;
-
         ControlsBase<CarControl>.Instance.Clear();
         ControlsBase<CarControl>.Instance.Clear();
         // Each saved plane goes under the slot with its saved parkId. That slot must have been
@@ -222,8 +213,6 @@ public class MergerGameView : ViewBase<MergerGameView>
 
             // The slot records the plane id, so BuyCar and GiftCar treat it as taken.
             ControlsBase<CarParkControl>.Instance.m_dictParkSpaceObj[entry.Value.parkId].m_CarId = entry.Value.Id;
-
-            loadedCount++;
         }
             
         CalculationSecondGold();
@@ -273,7 +262,6 @@ public class MergerGameView : ViewBase<MergerGameView>
         DOTween.Sequence().AppendInterval(0.1f * Time.timeScale).AppendCallback(() => {
             m_Shrink.SetActive(false);
 
-            int giftCount = 0;
             while (true)
             {
                 if (offlineTime > 600)
@@ -286,7 +274,6 @@ public class MergerGameView : ViewBase<MergerGameView>
                 {
                     break;
                 }
-                giftCount++;
             }
 
         });
